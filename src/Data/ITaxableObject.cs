@@ -1,0 +1,9 @@
+using System;
+
+namespace Expand.Data
+{
+    public interface ITaxableObject
+    {
+        Decimal TaxRate { get; set; }
+    }
+}

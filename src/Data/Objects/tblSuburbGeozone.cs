@@ -1,0 +1,8 @@
+using DevExpress.Xpo;
+
+namespace Expand.Data.Objects
+{
+    public partial class tblSuburbGeozone : BaseObject
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Expand.Security {
+    /// <summary>
+    /// Empty public type; it declares no members.
+    /// </summary>
+    public class SecurityItemCodeTemplateItem {
+    }
+}
