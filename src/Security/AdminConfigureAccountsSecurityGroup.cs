@@ -1,5 +1,4 @@
 using Expand.Data.Objects;
-using Expand.Data.Core;
 using System;
 using System.Security.Cryptography.X509Certificates;
 

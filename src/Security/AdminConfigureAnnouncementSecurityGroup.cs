@@ -1,4 +1,3 @@
-using Expand.Data.Core;
 
 namespace Expand.Security {
 

@@ -26,7 +26,7 @@ namespace Expand.Security
             {
                 securityFilters = securityFilters.AddWith(Fields.CreatedBy.ID == int.MinValue, DevExpress.Data.Filtering.GroupOperatorType.And);
             }
-            else if (securityLevel < SecurityFilterLevel.Total)
+            else if (securityLevel < SecurityFilterLevel.All)
             {
                 // A level method returning null adds nothing, as SaleCommission's supervises case
                 // does.
@@ -42,7 +42,7 @@ namespace Expand.Security
 
             DevExpress.Data.Filtering.CriteriaOperator operatorCriteriaSeqment_General = null;
             // The level filter and the general criteria are ANDed, so status and permission limits
-            // still apply at Total.
+            // still apply at All.
             operatorCriteriaSeqment_General =  operatorCriteriaSeqment_General.AddWith(securityFilters, DevExpress.Data.Filtering.GroupOperatorType.And);
             operatorCriteriaSeqment_General = operatorCriteriaSeqment_General.AddWith(SetGeneralCriteria(UserInfo, Fields), DevExpress.Data.Filtering.GroupOperatorType.And);
 

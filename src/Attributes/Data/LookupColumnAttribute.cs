@@ -57,6 +57,13 @@ namespace Expand.Attributes.Data
 			this.Width = Width;
 			this.Order = Order;
 		}
+		public LookupColumnAttribute(string caption, int width, ColumnSortOrder columnSortOrder, int orderIndex)
+		{
+			this.Caption = caption;
+			this.Width = width;
+			this.SortMode = columnSortOrder;
+			this.Order = orderIndex;
+		}
 		public LookupColumnAttribute(string Caption)
 		{
 			this.Caption = Caption;

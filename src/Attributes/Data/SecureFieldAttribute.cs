@@ -20,6 +20,12 @@ namespace Expand.Attributes.Data
 			_defaultValue		= DefaultValue;
 		}
 		/// <summary>
+		/// No default value: a denied field shows null; access is allowed when the code is true.
+		/// </summary>
+		public SecureFieldAttribute(string SecurityCode) : this(SecurityCode, (object)null)
+		{
+		}
+		/// <summary>
 		/// This overload boxes the default value as a double.
 		/// </summary>
 		public SecureFieldAttribute(string SecurityCode, double DefaultValue, bool AllowWhereTrue = true)

@@ -3,7 +3,7 @@ using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Expand.Core;
 using Expand.Attributes.Data;
-using Expand.Security.SecuritySystem;
+using static Expand.Security.SecuritySystem;
 using Expand.Extensions;
 
 

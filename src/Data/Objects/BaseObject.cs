@@ -308,7 +308,7 @@ namespace Expand.Data.Objects
         {
         }
 
-        public void Save(bool CommitChanges = true, bool OverrideValidation = false, bool DisableAuditing = false)
+        public void Save(bool saveToDb = true, bool OverrideValidation = false, bool DisableAuditing = false)
         {
             if (OverrideValidation)
             {
@@ -325,7 +325,7 @@ namespace Expand.Data.Objects
             // With a committing UnitOfWork inside a transaction, the whole unit of work is
             // committed with locking turned off. Otherwise only this object is saved, and only
             // when it has tracked changes.
-            if (base.Session is UnitOfWork & CommitChanges && Session.InTransaction)
+            if (base.Session is UnitOfWork & saveToDb && Session.InTransaction)
             {
                 Session.LockingOption = LockingOption.None;
                 ((UnitOfWork)base.Session).CommitChanges();
@@ -765,11 +765,11 @@ namespace Expand.Data.Objects
 
                 var sc = SecuritySystem.Structure.FindForType<ISecurityFilter>(GetType());
                 var userInfo = SecuritySystem.GetInfo(ISession.UserId);
-                if (sc != null && this is IDealerLinkObject && !(((IDealerLinkObject)this).DealerLinked.ID == userInfo.DealerId) && !(sc.Filter.Value(ISession.UserId) == (int)DataSecurity.All))
+                if (sc != null && this is IDealerLinkObject && !(((IDealerLinkObject)this).DealerLinked.ID == userInfo.DealerId) && !(sc.Filter.Value(ISession.UserId) == (int)SecurityFilterLevel.All))
                 {
                     // For a foreign dealer, the record is read-only when the filter is DealerGroup
                     // or narrower, or when that dealer is in the user's dealer group.
-                    if (sc.Filter.Value(ISession.UserId) <= (int)DataSecurity.DealerGroup || userInfo.DealerGroupIds.Contains(((IDealerLinkObject)this).DealerLinked.ID))
+                    if (sc.Filter.Value(ISession.UserId) <= (int)SecurityFilterLevel.DealerGroup || userInfo.DealerGroupIds.Contains(((IDealerLinkObject)this).DealerLinked.ID))
                     {
                         return true;
                     }

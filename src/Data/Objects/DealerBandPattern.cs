@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using Expand.Extensions;
-using Expand.Interfaces;
 
 namespace Expand.Data.Objects
 {

@@ -111,7 +111,7 @@ namespace Expand.Data.Objects
 				return new DevExpress.Xpo.XPCollection<Dealer>( Session, 
 					new ContainsOperator(nameof(Dealer.Vendors), 
 						CriteriaOperator.And( new BinaryOperator(nameof(DealerVendor.Manufacturer), ID)
-						, new BinaryOperator(nameof(DealerVendor.VendorType), VendorType.Direct) ) ) );
+						, new BinaryOperator(nameof(DealerVendor.VendorType), DealerVendor.VendorTypeEnum.Direct) ) ) );
 				}
 		}
 
@@ -122,7 +122,7 @@ namespace Expand.Data.Objects
 			get	{
 				return new DevExpress.Xpo.XPCollection<Dealer>( Session, new ContainsOperator(nameof(Dealer.Vendors), 
 					CriteriaOperator.And(new BinaryOperator(nameof(DealerVendor.Manufacturer), ID), 
-					new BinaryOperator(nameof(DealerVendor.VendorType), VendorType.TBS))));
+					new BinaryOperator(nameof(DealerVendor.VendorType), DealerVendor.VendorTypeEnum.TBS))));
 			}
 		}
 
@@ -134,7 +134,7 @@ namespace Expand.Data.Objects
 				return new DevExpress.Xpo.XPCollection<Dealer>(Session, 
 					new ContainsOperator(nameof(Dealer.Vendors), 
 					CriteriaOperator.And(new BinaryOperator(nameof(DealerVendor.Manufacturer), ID),
-					new BinaryOperator(nameof(DealerVendor.VendorType), VendorType.Indirect))));
+					new BinaryOperator(nameof(DealerVendor.VendorType), DealerVendor.VendorTypeEnum.Indirect))));
 			}
 		}
 		#endregion

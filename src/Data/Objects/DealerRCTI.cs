@@ -6,7 +6,6 @@ namespace Expand.Data.Objects {
     using DevExpress.Xpo.DB;
     using Expand.Attributes.Data;
     using System.Linq;
-    using Expand.Data.Core;
     using System.ComponentModel.DataAnnotations.Schema;
     using System.Globalization;
 
@@ -160,7 +159,7 @@ namespace Expand.Data.Objects {
 
   public partial class DealerRCTI
   {
-    public partial class FieldsClass : Expand.Data.Core.BaseObject.FieldsClass
+    public partial class FieldsClass : Expand.Data.Objects.BaseObject.FieldsClass
     {
       public const string IDFieldName = "ID";
 

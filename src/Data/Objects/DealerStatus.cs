@@ -5,7 +5,6 @@ namespace Expand.Data.Objects {
   using DevExpress.Xpo.DB;
   using System.ComponentModel;
   using Expand.Attributes.Data;
-    using Expand.Data.Core;
 using System.ComponentModel.DataAnnotations.Schema;
     
 
@@ -148,7 +147,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 
   public partial class DealerStatus
   {
-    public partial class FieldsClass : Expand.Data.Core.BaseObject.FieldsClass
+    public partial class FieldsClass : Expand.Data.Objects.BaseObject.FieldsClass
     {
       public const string DescriptionFieldName = "Description";
       public const string IDFieldName = "ID";

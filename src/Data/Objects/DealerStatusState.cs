@@ -5,7 +5,6 @@ namespace Expand.Data.Objects {
   using DevExpress.Xpo.DB;
   using System.ComponentModel;
   using Expand.Attributes.Data;
-using Expand.Data.Core;
 using System.ComponentModel.DataAnnotations.Schema;
 
 
@@ -104,7 +103,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 
   public partial class DealerStatusState
   {
-    public partial class FieldsClass : Expand.Data.Core.BaseObject.FieldsClass
+    public partial class FieldsClass : Expand.Data.Objects.BaseObject.FieldsClass
     {
       public const string IDFieldName = "ID";
       public const string InactiveFieldName = "Inactive";

@@ -5,7 +5,6 @@ namespace Expand.Data.Objects {
   using DevExpress.Xpo.Metadata;
   using DevExpress.Xpo.DB;
     using Expand.Attributes.Data;
-using Expand.Data.Core;
 using System.ComponentModel.DataAnnotations.Schema;
 
 
@@ -310,7 +309,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 
     public partial class DealerVendor
     {
-        public partial class FieldsClass : Expand.Data.Core.BaseObject.FieldsClass
+        public partial class FieldsClass : Expand.Data.Objects.BaseObject.FieldsClass
         {
             /// <summary>
             /// Field names of the private members, needed because the aliases on ValidatedBy and

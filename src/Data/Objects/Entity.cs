@@ -5,7 +5,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors.DXErrorProvider;
 using Expand.Attributes;
-using Expand.Attributes.Compare;
 using Expand.Attributes.Data;
 using Expand.Extensions;
 using Expand.Mapping;

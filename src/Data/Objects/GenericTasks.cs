@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Expand.Security.SecuritySystem;
+using static Expand.Security.SecuritySystem;
 using Expand.Extensions;
 using DevExpress.Xpo.Metadata;
 using Expand.Core;

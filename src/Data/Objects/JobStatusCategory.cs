@@ -1,3 +1,4 @@
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using System.ComponentModel;
 using Expand.Attributes.Data;

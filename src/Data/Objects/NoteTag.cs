@@ -1,7 +1,5 @@
 using DevExpress.Xpo;
 using System;
-using Expand.Core.BusinessRules;
-using Expand.Data.AuditTrail;
 using Expand.Attributes.Data;
 using Expand.Core;
 

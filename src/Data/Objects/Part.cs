@@ -5,7 +5,6 @@ using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors.DXErrorProvider;
-using Expand.Common;
 using Expand.Attributes.Data;
 using Expand.Core;
 using Expand.Extensions;

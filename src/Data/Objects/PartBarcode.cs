@@ -2,7 +2,6 @@ using System.ComponentModel;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors.DXErrorProvider;
-using Expand.Common;
 using Expand.Attributes.Data;
 using Expand.Extensions;
 
@@ -13,7 +12,7 @@ namespace Expand.Data.Objects
     /// part through the aggregated association.
     /// </summary>
     [Persistent("tblPartBarcode")]
-    [DisplayName("Barcode")]
+    [DevExpress.Xpo.DisplayName("Barcode")]
     public class PartBarcode : BaseObject
     {
         public PartBarcode(UnitOfWork session) : base(session) { }

@@ -2,9 +2,6 @@ using System;
 
 using DevExpress.Xpo;
 using Expand.Attributes.Data;
-using Expand.Core.BusinessRules;
-using Expand.Data.Observers;
-using Expand.Core.Types;
 
 namespace Expand.Data.Objects {
     /// <summary>
@@ -12,7 +9,7 @@ namespace Expand.Data.Objects {
     /// GetAttachmentType below.
     /// </summary>
     [Persistent("tblProject"), AttachmentSupported(AttachmentType.Project)]
-    public class Project : BaseObject, Expand.Core.IActivitiesObject {
+    public class Project : BaseObject, Expand.Data.IActivitiesObject {
         static FieldsClass _Fields;
         private User _assignedDealerContact;
         private User _assignedProjectManager;

@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using System;
 using System.Linq;
 using Expand.Attributes.Data;
-using Expand.TimeZone;
 
 using Expand.Data;
 

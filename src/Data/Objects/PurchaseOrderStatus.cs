@@ -43,7 +43,7 @@ namespace Expand.Data.Objects {
 		/// <summary>
 		/// The database generates the key value, so it should not be assigned for new records.
 		/// </summary>
-		[Key(true)]
+		[DevExpress.Xpo.Key(true)]
 		public int ID
 		{
 			get

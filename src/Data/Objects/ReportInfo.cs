@@ -1,7 +1,5 @@
 using System;
-using Expand.Data.Observers;
 using DevExpress.Xpo;
-using Expand.Core.Types;
 
 namespace Expand.Data.Objects {
     /// <summary>

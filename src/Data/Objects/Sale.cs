@@ -8,15 +8,9 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using DevExpress.XtraEditors.DXErrorProvider;
 using Expand.Attributes.Data;
-using Expand.BaseUI.Controllers;
-using Expand.BusinessObjects;
 using Expand.Core;
-using Expand.Data.EventArguments;
-using Expand.Data.Interfaces;
 using Expand.Extensions;
-using Expand.Interfaces;
 using Expand.Mapping;
-using Expand.SearchProviders;
 using Expand.Security;
 using DataExtensions = Expand.Extensions.DataExtensions;
 

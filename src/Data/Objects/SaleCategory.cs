@@ -89,7 +89,7 @@ namespace Expand.Data.Objects
 			set { SetPropertyValue(nameof(CategoryStatus), ref fCategoryStatus, value); }
 		}
 
-		[DisplayName("Billing Client")]
+		[DevExpress.Xpo.DisplayName("Billing Client")]
 		public Entity BillingClient
 		{
 			get { return fBillingClient; }
@@ -136,7 +136,7 @@ namespace Expand.Data.Objects
 			get { return fInactive; }
 			set { SetPropertyValue(nameof(Fields.Inactive), ref fInactive, value); }
 		}
-		[DisplayName("Is Commission Sale")]
+		[DevExpress.Xpo.DisplayName("Is Commission Sale")]
 		public bool IsCommissionSale
 		{
 			get { return fIsCommissionSale; }

@@ -1,6 +1,4 @@
 using DevExpress.Xpo;
-using Expand.Utility;
-using Expand.Utility.ComponentModel;
 
 namespace Expand.Data.Objects
 {

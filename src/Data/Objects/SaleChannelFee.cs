@@ -1,7 +1,5 @@
 using DevExpress.Xpo;
 using Expand.Attributes.Data;
-using Expand.Utility;
-using Expand.Utility.ComponentModel;
 
 namespace Expand.Data.Objects
 {

@@ -14,6 +14,7 @@ namespace Expand.Data.Objects
         bool _inactive,_isDefault;
         string _title, _titleReverse;
         decimal _rep1Percent;
+        private int fID;
         /// <summary>
         /// The backing field is persisted directly, because Rep2Percent has no setter of its own.
         /// </summary>

@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Expand.Attributes.Data;
-using Expand.Attributes.Data.Lookup;
 
 namespace Expand.Data.Objects
 {

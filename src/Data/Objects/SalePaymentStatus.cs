@@ -1,3 +1,4 @@
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Expand.Attributes.Data;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using System.Drawing;
 using Expand.Attributes.Data;
-using Expand.Data.Models;
 
 namespace Expand.Data.Objects
 {

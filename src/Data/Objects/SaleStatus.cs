@@ -3,12 +3,8 @@ using DevExpress.Data.Filtering;
 using System.ComponentModel;
 using System.Drawing;
 using Expand.Attributes.Data;
-using Expand.Attributes.Data.Lookup;
 using DevExpress.XtraEditors.DXErrorProvider;
 using Expand.Extensions;
-using Expand.Data.Classes;
-using Expand.Data.Models;
-using Expand.Attributes.Data.AccessRights;
 
 namespace Expand.Data.Objects
 {

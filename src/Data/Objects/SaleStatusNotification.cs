@@ -2,7 +2,6 @@ using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
 using Expand.Attributes.Data;
-using Expand.TimeZone;
 
 using Expand.Data;
 

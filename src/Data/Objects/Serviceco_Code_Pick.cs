@@ -96,7 +96,7 @@ namespace Expand.Data.Objects
 		public VendorServiceProductDescriptor(UnitOfWork session) : base(session) { }
 
 		int fID;
-		[Key(true)]
+		[DevExpress.Xpo.Key(true)]
 		public int ID { get => fID; set => SetPropertyValue("ID", ref fID, value); }
 		string fData1Title;
 		[Size(100)]
@@ -229,7 +229,7 @@ namespace Expand.Data.Objects
 		/// <summary>
 		/// Aggregated, so products are owned by the descriptor and are deleted with it.
 		/// </summary>
-		[Association("VendorServiceProductDescriptor"), Aggregated]
+		[DevExpress.Xpo.Association("VendorServiceProductDescriptor"), Aggregated]
 		public XPCollection<VendorServiceProduct> Products { get { return GetCollection<VendorServiceProduct>("Products"); } }
 
 		/// <summary>
@@ -321,7 +321,7 @@ namespace Expand.Data.Objects
 		}
 		public VendorServiceProductStock(UnitOfWork Session) : base(Session) { }
 		int fID;
-		[Key(true)]
+		[DevExpress.Xpo.Key(true)]
 		public int ID { get => fID; set => SetPropertyValue("ID", ref fID, value); }
 
 		VendorServiceProduct fProduct;

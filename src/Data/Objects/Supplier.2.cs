@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using Expand.Attributes.Data;
-using Expand.Data.ServiceCategories;
 using System;
 using System.Drawing;
 using System.Linq;
@@ -715,7 +714,7 @@ namespace Expand.Data.Objects
     /// says.
     /// </summary>
     [PersistentAttribute("tblSupplierCommissionClaim")]
-    [AttachmentSupportedAttribute(AttachmentType.SupplierCommissionClaim)]
+    [AttachmentSupported(AttachmentType.SupplierCommissionClaim)]
     public class SupplierCommissionClaim : BaseObjectWithID
     {
 

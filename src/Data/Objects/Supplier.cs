@@ -8,7 +8,6 @@ using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 using Expand.Attributes.Data;
 using Expand.Extensions;
-using Expand.Interfaces.Data;
 using System.Linq.Expressions;
 
 namespace Expand.Data.Objects

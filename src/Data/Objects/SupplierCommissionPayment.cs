@@ -9,15 +9,8 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using DevExpress.Data;
 using Expand.Attributes;
-using Expand.Attributes.Actions;
 using Expand.Attributes.Data;
-using Expand.Attributes.Import;
-using Expand.Attributes.UI;
-using Expand.Comparers;
-using Expand.Data.Bases;
 using Expand.Extensions;
-using Expand.Collections;
-using Expand.Data.Services;
 
 namespace Expand.Data.Objects
 {

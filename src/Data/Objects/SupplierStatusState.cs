@@ -5,6 +5,7 @@ namespace Expand.Data.Objects
     using DevExpress.Data.Filtering;
     using DevExpress.Xpo;
     using DevExpress.Xpo.Metadata;
+    using Expand.Attributes.Data;
 
     /// <summary>
     ///     Supplier Status State Persistent Object.

@@ -2,8 +2,6 @@ using System;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Expand.Attributes;
-using Expand.Attributes.Meta;
-using Expand.Data.MetaData.v1;
 using Expand.Security;
 
 
@@ -138,29 +136,29 @@ namespace Expand.Data.Objects
             { 
             	get { return new DevExpress.Data.Filtering.OperandProperty(base.GetNestedName(UserRoleObjectAccess.FieldsClass.IDFieldName)); } 
             }
-            public Expand.Data.MetaData.v1.UserRole.FieldsClass Role 
+            public Expand.Data.Objects.UserRole.FieldsClass Role 
             { 
-            	get { return new Expand.Data.MetaData.v1.UserRole.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.RoleFieldName)); } 
+            	get { return new Expand.Data.Objects.UserRole.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.RoleFieldName)); } 
             }
-            public Expand.Data.MetaData.v1.SaleStatus.FieldsClass SaleStatus 
+            public Expand.Data.Objects.SaleStatus.FieldsClass SaleStatus 
             { 
-            	get { return new Expand.Data.MetaData.v1.SaleStatus.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.SaleStatusFieldName)); } 
+            	get { return new Expand.Data.Objects.SaleStatus.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.SaleStatusFieldName)); } 
             }
-            public Expand.Data.MetaData.v1.SaleEngagementType.FieldsClass SaleEngagementType 
+            public Expand.Data.Objects.SaleEngagementType.FieldsClass SaleEngagementType 
             { 
-            	get { return new Expand.Data.MetaData.v1.SaleEngagementType.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.SaleEngagementTypeFieldName)); } 
+            	get { return new Expand.Data.Objects.SaleEngagementType.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.SaleEngagementTypeFieldName)); } 
             }
-            public Expand.Data.MetaData.v1.SaleCategory.FieldsClass SaleCategory 
+            public Expand.Data.Objects.SaleCategory.FieldsClass SaleCategory 
             { 
-            	get { return new Expand.Data.MetaData.v1.SaleCategory.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.SaleCategoryFieldName)); } 
+            	get { return new Expand.Data.Objects.SaleCategory.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.SaleCategoryFieldName)); } 
             }
-            public Expand.Data.MetaData.v1.JobStatus.FieldsClass JobStatus 
+            public Expand.Data.Objects.JobStatus.FieldsClass JobStatus 
             { 
-            	get { return new Expand.Data.MetaData.v1.JobStatus.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.JobStatusFieldName)); } 
+            	get { return new Expand.Data.Objects.JobStatus.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.JobStatusFieldName)); } 
             }
-            public Expand.Data.MetaData.v1.JobCategory.FieldsClass JobCategory 
+            public Expand.Data.Objects.JobCategory.FieldsClass JobCategory 
             { 
-            	get { return new Expand.Data.MetaData.v1.JobCategory.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.JobCategoryFieldName)); } 
+            	get { return new Expand.Data.Objects.JobCategory.FieldsClass(base.GetNestedName(UserRoleObjectAccess.FieldsClass.JobCategoryFieldName)); } 
             }
             public DevExpress.Data.Filtering.OperandProperty Visibility 
             { 
@@ -251,9 +249,9 @@ namespace Expand.Data.Objects
             { 
             	get { return new DevExpress.Data.Filtering.OperandProperty(base.GetNestedName("ID")); } 
             }
-            public Expand.Data.MetaData.v1.UserRole.FieldsClass Role 
+            public Expand.Data.Objects.UserRole.FieldsClass Role 
             { 
-            	get { return new Expand.Data.MetaData.v1.UserRole.FieldsClass(base.GetNestedName("Role")); } 
+            	get { return new Expand.Data.Objects.UserRole.FieldsClass(base.GetNestedName("Role")); } 
             }
             public DevExpress.Data.Filtering.OperandProperty Value 
             { 

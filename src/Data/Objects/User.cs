@@ -3,8 +3,6 @@ namespace Expand.Data.Objects {
     using DevExpress.Data.Filtering;
     using DevExpress.Xpo;
     using Expand.Attributes.Data;
-    using Expand.Code;
-    using Expand.DevExpress;
     using Expand.Extensions;
     using Expand.Security;
     using Expand.Security.Authentication;

@@ -2,7 +2,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Expand.Data;
 using Expand.Data.Objects;
-using Expand.Global.Misc;
 
 namespace Expand.Data.Objects
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Expand.Attributes.Data;
-using Expand.Global.Misc;
 
 namespace Expand.Data.Objects
 {

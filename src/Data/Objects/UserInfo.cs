@@ -28,12 +28,12 @@ namespace Expand.Data.Objects {
         /// deserialization.
         /// </summary>
         [NonSerialized]
-        private Settings.UserSetting fUserSettings;
+        private UserSetting fUserSettings;
         private Dictionary<int, RoleInfo> fRoles;
         private string phone;
 
         public UserInfo() {
-            fUserSettings = new Settings.UserSetting();
+            fUserSettings = new UserSetting();
         }
 
         public string FirstName { get => firstName; set => firstName = value; }
@@ -50,7 +50,7 @@ namespace Expand.Data.Objects {
         /// parsing.
         /// </summary>
         [JsonIgnore()]
-        public Settings.UserSetting UserSettings { get => fUserSettings = fUserSettings ?? Settings.UserSetting.FromJson(this, UserSettingsData); set => fUserSettings = value; }
+        public UserSetting UserSettings { get => fUserSettings = fUserSettings ?? UserSetting.FromJson(this, UserSettingsData); set => fUserSettings = value; }
 
         [JsonProperty()]
         public string UserSettingsData {
@@ -61,7 +61,7 @@ namespace Expand.Data.Objects {
             set {
                 fUserSettingsData = value;
                 if ((UserSettings?.ToJson() ?? "") != (value ?? ""))
-                    UserSettings = Settings.UserSetting.FromJson(this, UserSettingsData);
+                    UserSettings = UserSetting.FromJson(this, UserSettingsData);
             }
         }
 

@@ -2,7 +2,6 @@ using DevExpress.Data;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Expand.Attributes.Data;
-using Expand.Global.Misc;
 
 namespace Expand.Data.Objects
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Expand.Attributes.Data;
-using Expand.Global.Misc;
 
 namespace Expand.Data.Objects
 {

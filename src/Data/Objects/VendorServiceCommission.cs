@@ -7,7 +7,6 @@ using System.Drawing;
 using Expand.Extensions;
 using Expand.Attributes.Data;
 using System.Linq;
-using Expand.Shared.Helpers;
 using System.Diagnostics;
 using Expand.Data.Objects;
 

@@ -1,3 +1,4 @@
+using Expand.Data;
 using Expand.Extensions;
 using System;
 using System.Linq;

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using Expand.Core.Setting;
+using Expand.Data;
+using Expand.Data.Db;
+using Expand.Data.Objects;
+using Xunit;
+
+// The project keeps process-wide caches and host hooks in statics (DataModule, SecuritySystem,
+// ExpandSession), so the tests run one at a time against one database.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Expand.Tests
+{
+    public class TestSiteSetting : IServerSiteSetting
+    {
+        public string ConnectionString { get; set; }
+    }
+
+    /// <summary>
+    /// One database for the test run, brought up the way a host does it: ExpandDb on a new SQLite
+    /// file creates the schema and seeds it, then the DataModule hooks are set.
+    /// </summary>
+    public class TestDatabase : IDisposable
+    {
+        public string FilePath { get; }
+
+        public ExpandDb Db { get; }
+
+        public int CurrentUserId { get; set; } = -1;
+
+        public int AdminId { get; }
+
+        public TestDatabase()
+        {
+            FilePath = Path.Combine(Path.GetTempPath(), "expand-tests-" + Guid.NewGuid().ToString("N") + ".db");
+            TestSiteSetting site = new TestSiteSetting { ConnectionString = "Data Source=" + FilePath };
+            Db = new ExpandDb(null, new eXpandDbSetting(site));
+            DataModule.OnGetCurrentUserId = () => CurrentUserId;
+            DataModule.OnGetSiteSetting = () => site;
+            using (ExpandSession session = Db.GetSystemSession())
+            {
+                AdminId = session.FindObject<User>(User.Fields.Username == "admin").ID;
+            }
+        }
+
+        public ExpandSession System() => Db.GetSystemSession();
+
+        public ExpandSession Admin() => Db.GetSession(AdminId);
+
+        public void Dispose()
+        {
+            Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+            File.Delete(FilePath);
+        }
+    }
+
+    [CollectionDefinition("db")]
+    public class DatabaseCollection : ICollectionFixture<TestDatabase>
+    {
+    }
+}
