@@ -32,10 +32,11 @@ namespace Expand.Data
                     if (e.CollectionChangedType == XPCollectionChangedType.AfterAdd || e.CollectionChangedType == XPCollectionChangedType.AfterRemove)
                     {
                         // Objects not of the child type are ignored, so a parent may hold mixed
-                        // types.
+                        // types. A removed object no longer fits (its reference to the parent is
+                        // already cleared), so a removal reaches every child collection.
                         if (e.ChangedObject is ChildType)
                         {
-                            if (((ChildType)e.ChangedObject).Fit(Collection.Criteria))
+                            if (e.CollectionChangedType == XPCollectionChangedType.AfterRemove || ((ChildType)e.ChangedObject).Fit(Collection.Criteria))
                             {
                                 if (e.CollectionChangedType == XPCollectionChangedType.AfterAdd)
                                 {

@@ -144,8 +144,7 @@ namespace Expand.Data
 
         public object Evaluate<T>(CriteriaOperator Expression, CriteriaOperator Criteria, bool ShowInactive = false, bool ShowArchived = false) where T : BaseObject
         {
-            // ShowArchived is not forwarded here. The helper always receives false.
-            return HelpersModule.Evaluate<T>(this, Expression, Criteria, ShowInactive, false);
+            return HelpersModule.Evaluate<T>(this, Expression, Criteria, ShowInactive, ShowArchived);
         }
 
         public object Evaluate(Type DataType, CriteriaOperator Expression, CriteriaOperator Criteria, bool ShowInactive = false, bool ShowArchived = false)

@@ -16,7 +16,6 @@ namespace Expand.Data
     /// Per-user choice of daily, weekly or both for each activity report. The flags combine, so
     /// Both (3) equals Daily | Weekly (1 | 2).
     /// </summary>
-    [DataContract]
     public class UserActivityReportSetting : INotifyPropertyChanged
     {
         [Flags]

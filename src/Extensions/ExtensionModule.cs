@@ -42,11 +42,12 @@ namespace Expand.Extensions
         }
 
         /// <summary>
-        /// True when the operand names the given property.
+        /// True when the operand names the given property, ignoring case (Sale.OnGetPropertyError
+        /// passes the name lower-cased).
         /// </summary>
         public static bool Is(this OperandProperty property, string propertyName)
         {
-            return string.Equals(property?.PropertyName, propertyName);
+            return string.Equals(property?.PropertyName, propertyName, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

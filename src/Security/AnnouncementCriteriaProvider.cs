@@ -20,30 +20,30 @@ namespace Expand.Security {
 			CriteriaOperator recipients = null;
 			//User Recipient
 			recipients = recipients
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<U{User.Id}|")));
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<U{User.Id}|")), GroupOperatorType.Or);
 			//Dealer Recipient
 			recipients = recipients
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<D{User.DealerId}|")))
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<A>")));
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<D{User.DealerId}|")), GroupOperatorType.Or)
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<A>")), GroupOperatorType.Or);
 			if (User.IsSalesPerson) {//Sales Role
 				recipients = recipients
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<S>")));
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<S>")), GroupOperatorType.Or);
 			}
 			if (User.IsTechnician) {//Technician Role
 				recipients = recipients
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<T>")));
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<T>")), GroupOperatorType.Or);
 			}
 			if (User.IsAccountsOfficer) {//Accounts Officer Role
 				recipients = recipients
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<ACC>")));
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<O>")), GroupOperatorType.Or);
 			}
 			if (User.IsDealerPrincipal) {//Principal.
 				recipients = recipients
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<PRI>")));
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<P>")), GroupOperatorType.Or);
 			}
 			if (User.IsSalesCoordinator) {
 				recipients = recipients
-					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<SAC>")));
+					.AddWith(new FunctionOperator(FunctionOperatorType.Contains, Fields.RecipientsData, new OperandValue($"<C>")), GroupOperatorType.Or);
 			}
 
 
@@ -61,18 +61,18 @@ namespace Expand.Security {
 			// An empty filter makes the announcement public; otherwise one matching user, dealer,
 			// category, vendor or group tag is enough.
 			CriteriaOperator isPublicNow = null;
-			isPublicNow = isPublicNow.AddWith(Fields.FilterData.IsNullOrEmpty());
-			isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<U|{User.Id}|"));
+			isPublicNow = isPublicNow.AddWith(Fields.FilterData.IsNullOrEmpty(), GroupOperatorType.Or);
+			isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<U|{User.Id}|"), GroupOperatorType.Or);
 			// Dealer tags are only tried when the user belongs to a dealer, so a DealerId of 0
 			// cannot match "<D|0|".
 			if (User.DealerId > 0) {
-				isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<D|{User.DealerId}|"));
-				isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<DC|{User.DealerCategoryId}|"));
+				isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<D|{User.DealerId}|"), GroupOperatorType.Or);
+				isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<DC|{User.DealerCategoryId}|"), GroupOperatorType.Or);
 				foreach (int VendorId in User.DealerVendorIds) {
-					isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<DV|{VendorId}|"));
+					isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<DV|{VendorId}|"), GroupOperatorType.Or);
 				}
 				foreach (int GroupId in User.DealerGroupIds) {
-					isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<DG|{GroupId}|"));
+					isPublicNow = isPublicNow.AddWith(Fields.FilterData.ContainsText($"<DG|{GroupId}|"), GroupOperatorType.Or);
 				}
 			}
 
@@ -82,19 +82,19 @@ namespace Expand.Security {
 			CriteriaOperator visibilityFilters = null;
 			visibilityFilters = visibilityFilters.AddWith((Fields.UserVisibility == 0.ToOperandValue()), GroupOperatorType.And);
 			if (User.IsSalesPerson) {
-				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(1));
+				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(1), GroupOperatorType.Or);
 			}
 			if (User.IsSalesCoordinator) {
-				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(2));
+				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(2), GroupOperatorType.Or);
 			}
 			if (User.IsAccountsOfficer) {
-				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(4));
+				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(4), GroupOperatorType.Or);
 			}
 			if (User.IsDealerBmsAdministrator) {
-				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(16));
+				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(16), GroupOperatorType.Or);
 			}
 			if (User.IsDealerPrincipal) {
-				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(8));
+				visibilityFilters = visibilityFilters.AddWith(Fields.UserVisibility.HasFlag(8), GroupOperatorType.Or);
 			}
 
 			// Created, private and public-now are alternatives, but the public branch also needs

@@ -286,7 +286,7 @@ namespace Expand.Security {
 
         public string ClaimType {
             get {
-                return SecuritySystem.GetClaimType(Code);
+                return SecuritySystem.GetClaimType(CodeKey);
             }
         }
 

@@ -205,10 +205,10 @@ namespace Expand.Security
 
             using (ExpandSession Session = DataModule.CreateSession())
             {
-                var res = Session.QuerySystem<UserRolePermission>().Where(p => p.Role != null && p.Code == Key && RoleIds.Contains(p.Role.ID)).Select(p => new { p.ID, Title = p.Role.Title, p.Value });
+                var res = Session.QuerySystem<UserRolePermission>().Where(p => p.Role != null && p.Code == Key && RoleIds.Contains(p.Role.ID)).Select(p => new { RoleID = p.Role.ID, Title = p.Role.Title, p.Value });
                 foreach (var item in res)
                 {
-                    values.Add(new PermissionResult.PermissionResultItem(item.Title, item.Value, !RoleIds.Contains(item.ID)));
+                    values.Add(new PermissionResult.PermissionResultItem(item.Title, item.Value, !RoleIds.Contains(item.RoleID)));
                 }
 
                 return new PermissionResult(res.Max(r => r.Value), values);
@@ -360,7 +360,7 @@ namespace Expand.Security
 
                         int DefaultValue = Session.QuerySystem<UserRolePermission>().Where(p => p.Role != null &&
                                                                                              RoleIds.Contains(p.Role.ID) &&
-                                                                                             DefaultGroupKeys.Contains(p.Code.ToLower())).Max(p => p.Value);
+                                                                                             DefaultGroupKeys.Contains(p.Code.ToLower())).Select(p => p.Value).ToList().DefaultIfEmpty(-1).Max();
 
                         // A default-group value only ever raises the result and never lowers a
                         // value stored directly for Key.

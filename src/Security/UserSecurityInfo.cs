@@ -185,8 +185,7 @@ namespace Expand.Security
         }
 
         /// <summary>
-        /// Returns the ids of the membership records for this user's dealer, not the ids of the
-        /// dealer groups.
+        /// Ids of the dealer groups this user's dealer is a member of.
         /// </summary>
         public int[] DealerGroupIds
         {
@@ -197,8 +196,8 @@ namespace Expand.Security
                     using (var Session = DataModule.CreateSession(Id))
                     {
                         dealerGroupIds = Session.QuerySystem<DealerGroupMembership>()
-                            .Where(g => g.Dealer != null && g.Dealer.ID == DealerId)
-                            .Select(v => v.ID).ToArray();
+                            .Where(g => g.Dealer != null && g.Dealer.ID == DealerId && g.DealerGroup != null)
+                            .Select(v => v.DealerGroup.ID).ToArray();
                     }
                 }
                 return dealerGroupIds;

@@ -205,19 +205,18 @@ namespace Expand.Data.Helpers
         }
 
         /// <summary>
-        /// SystemView is accepted but not forwarded, so the generic collection is always filtered
-        /// by the security system.
+        /// Forwards with IncludeInTransaction fixed to false.
         /// </summary>
         public static XPCollection<T> GetCollectionFromSession<T>(IExpandSession ISession, CriteriaOperator AdditionalCriteria = null, bool ShowInactive = false, SortProperty[] SortProperties = null, bool ShowArchived = false, bool SystemView = false) where T : BaseObject
         {
-            return GetCollectionFromSession<T>(ISession, AdditionalCriteria, ShowInactive, false, SortProperties, ShowArchived);
+            return GetCollectionFromSession<T>(ISession, AdditionalCriteria, ShowInactive, false, SortProperties, ShowArchived, SystemView);
         }
 
-        public static XPCollection<T> GetCollectionFromSession<T>(IExpandSession ISession, CriteriaOperator AdditionalCriteria = null, bool ShowInactive = false, bool IncludeInTransaction = false, SortProperty[] SortProperties = null, bool ShowArchived = false) where T : BaseObject
+        public static XPCollection<T> GetCollectionFromSession<T>(IExpandSession ISession, CriteriaOperator AdditionalCriteria = null, bool ShowInactive = false, bool IncludeInTransaction = false, SortProperty[] SortProperties = null, bool ShowArchived = false, bool SystemView = false) where T : BaseObject
         {
             // InTransaction makes the filter also match uncommitted objects in the session;
             // BeforeTransaction evaluates only against stored data.
-            XPCollection<T> Result = new XPCollection<T>(IncludeInTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, ISession.This, SecuritySystem.GetCriteria<T>(ISession.UserId, AdditionalCriteria, ShowInactive, ShowArchived));
+            XPCollection<T> Result = new XPCollection<T>(IncludeInTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, ISession.This, SystemView ? AdditionalCriteria : SecuritySystem.GetCriteria<T>(ISession.UserId, AdditionalCriteria, ShowInactive, ShowArchived));
             if (SortProperties != null)
             {
                 Result.Sorting.AddRange(SortProperties);

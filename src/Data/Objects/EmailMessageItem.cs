@@ -288,11 +288,9 @@ namespace Expand.Data.Objects
         {
             // Local time, not UTC, so comparing with times from other time zones needs care.
             // Calling again moves the stamp forward.
-            fProcessedOn = DateTime.Now;
-            // The field is written directly, bypassing SetPropertyValue, so both the stored
-            // property and the computed IsProcessed are raised by hand to mark the object changed
-            // and refresh bound views.
-            OnChanged("ProcessedOn");
+            // Set through SetPropertyValue so the stored field is tracked as changed and written
+            // on update; the computed IsProcessed is raised by hand to refresh bound views.
+            SetPropertyValue(nameof(ProcessedOn), ref fProcessedOn, DateTime.Now);
             OnChanged("IsProcessed");
         }
 

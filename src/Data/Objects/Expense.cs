@@ -32,8 +32,7 @@ namespace Expand.Data.Objects
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
             base.OnChanged(propertyName, oldValue, newValue);
-            // In C#, "&&" binds tighter than "|", so the Job null check guards only the cost-total
-            // comparison. A sell-total change reaches the Job call even when Job is null.
+            // In C#, "|" binds tighter than "&&", so the Job null check guards both comparisons.
             if ((propertyName ?? "") == (Fields.TotalSellPrice.PropertyName ?? "") | (propertyName ?? "") == (Fields.TotalCostPrice.PropertyName ?? "") && Job != null)
             {
                 Job.UpdateExpensesTotalAmounts(true);

@@ -320,6 +320,7 @@ namespace Expand.Data.Objects
                 decimal val = 0;
                 foreach (MobileContractPayment obj in Payments)
                 {
+                    if (obj.Category != null && obj.Category.IsBonus) val += obj.Amount;
                 }
 
                 return val;
@@ -1060,6 +1061,7 @@ namespace Expand.Data.Objects
                 decimal val = 0;
                 foreach (MobileContractPayment obj in Payments)
                 {
+                    if (obj.Category != null && obj.Category.IsReimbursement) val += obj.Amount;
                 }
 
                 return val;
@@ -1121,9 +1123,10 @@ namespace Expand.Data.Objects
                 if (IsReady())
                 {
                     // Unlink the previous stock item only if it still points at this contract, so
-                    // another contract's claim on it is never cleared. The new item is linked only
+                    // another contract's claim on it is never cleared, and not when the same item is
+                    // set again (the Category setter does that). The new item is linked only
                     // when it does not already point here, so no redundant change is raised.
-                    if ((oldValue != null) && (oldValue.MobileContract == this))
+                    if ((oldValue != null) && (oldValue != StockItem) && (oldValue.MobileContract == this))
                         oldValue.MobileContract = null;
                     if (IsReady())
                         if ((StockItem != null) && (StockItem.MobileContract != this))
@@ -1216,6 +1219,7 @@ namespace Expand.Data.Objects
                 {
                     if (obj.Category.IsPlan || obj.Category.IsReimbursement)
                     {
+                        val += obj.Amount;
                     }
                 }
 
@@ -1249,6 +1253,7 @@ namespace Expand.Data.Objects
 
                 foreach (MobileContractPayment obj in Payments)
                 {
+                    val += obj.Amount;
                 }
                 return val;
             }
@@ -1286,6 +1291,7 @@ namespace Expand.Data.Objects
                 decimal val = 0;
                 foreach (MobileContractPayment obj in Payments)
                 {
+                    if (obj.Category != null && obj.Category.IsUsage) val += obj.Amount;
                 }
 
                 return val;
@@ -1482,6 +1488,7 @@ namespace Expand.Data.Objects
                 {
                     decimal val = PlanGrossProfit;
                     decimal.TryParse(cMP.ToString(), out val);
+                    PlanGrossProfit = val;
                 }
                 else
                     PlanGrossProfit = decimal.Zero;

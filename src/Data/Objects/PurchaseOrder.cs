@@ -84,7 +84,7 @@ namespace Expand.Data.Objects
                     BillToAddress1 = BillTo.PostalAddress1;
                     BillToAddress2 = BillTo.PostalAddress2;
                     BillToSuburb = BillTo.PostalSuburb;
-                    BillToState = BillTo.State;
+                    BillToState = BillTo.PostalState;
                     BillToPostCode = BillTo.PostalPostCode;
                     BillToABN = BillTo.ABN;
                     BillToCompany = BillTo.TradingName;

@@ -100,9 +100,8 @@ namespace Expand.Data.Objects
         public string AccessType { get => fAccessType; set => SetPropertyValue("AccessType", ref fAccessType, value); }
 
         /// <summary>
-        /// The balance is what is still unallocated to dealer payments. In criteria it counts only
-        /// dealer payments that are not held, because it goes through the
-        /// DealerPaymentsTotalAmountExGST alias.
+        /// The balance is what is still unallocated to dealer payments. It counts only dealer
+        /// payments that are not held, through DealerPaymentsTotalAmountExGST.
         /// </summary>
         [PersistentAlias("AmountExGST - DealerPaymentsTotalAmountExGST")]
         public decimal AmountBalanceExGST => AmountExGST - DealerPaymentsTotalAmountExGST;
@@ -185,14 +184,14 @@ namespace Expand.Data.Objects
         public XPCollection<DealerPayment> DealerPayments => GetCollection<DealerPayment>(nameof(DealerPayments));
 
         /// <summary>
-        /// The criteria form counts only dealer payments with Held = False. Keep the alias and the
-        /// getter in step when the rules for held payments change.
+        /// Counts only dealer payments with Held = False. Keep the alias and the getter in step
+        /// when the rules for held payments change.
         /// </summary>
         [PersistentAlias("DealerPayments[Held = False].Sum(AmountExGST)")]
-        public decimal DealerPaymentsTotalAmountExGST => DealerPayments.Sum(p => p.AmountExGST);
+        public decimal DealerPaymentsTotalAmountExGST => DealerPayments.Where(p => !p.Held).Sum(p => p.AmountExGST);
 
         [PersistentAlias("DealerPayments[Held = True].Sum(AmountExGST)")]
-        public decimal DealerPaymentsHeldTotalAmountExGST => DealerPayments.Sum(p => p.AmountExGST);
+        public decimal DealerPaymentsHeldTotalAmountExGST => DealerPayments.Where(p => p.Held).Sum(p => p.AmountExGST);
 
         [Size(200)]
         public string Description { get => fDescription; set => SetPropertyValue("Description", ref fDescription, value); }

@@ -33,7 +33,7 @@ namespace Expand.Data.Objects {
         private string phone;
 
         public UserInfo() {
-            fUserSettings = new UserSetting();
+            fUserSettings = new UserSetting(this);
         }
 
         public string FirstName { get => firstName; set => firstName = value; }

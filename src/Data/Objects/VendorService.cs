@@ -236,12 +236,13 @@ namespace Expand.Data.Objects
 
 			bool lUpdateCommissions = true;
 			// Superseded or cancelled services freeze their totals. The submitted amounts for this
-			// product type are copied into the historic fields before the rows are deleted below.
+			// product type are added to the historic fields before the rows are deleted below, so
+			// the fields total every product type and a later pass adds nothing for deleted rows.
 			if (this.IsSuperceded | this.IsCancelled)
 			{
 				lUpdateCommissions = false;
-				SetPropertyValue(nameof(this.fHistoricTotalSaleCommission), ref fHistoricTotalSaleCommission, this.Commissions.Where(c => c.ProductType == ProductType).Sum(c => c.TotalSaleCommissionsSubmitted));
-				SetPropertyValue(nameof(this.fHistoricTotalVendorCommission), ref fHistoricTotalVendorCommission, this.Commissions.Where(c => c.ProductType == ProductType).Sum(c => c.AmountSubmitted));
+				SetPropertyValue(nameof(this.fHistoricTotalSaleCommission), ref fHistoricTotalSaleCommission, fHistoricTotalSaleCommission + this.Commissions.Where(c => c.ProductType == ProductType).Sum(c => c.TotalSaleCommissionsSubmitted));
+				SetPropertyValue(nameof(this.fHistoricTotalVendorCommission), ref fHistoricTotalVendorCommission, fHistoricTotalVendorCommission + this.Commissions.Where(c => c.ProductType == ProductType).Sum(c => c.AmountSubmitted));
 			}
 
 			Action<bool> ClearManualCommissions = (lClearManualCommissions) =>
@@ -298,7 +299,7 @@ namespace Expand.Data.Objects
 
 				// The split happens only when exactly one commission exists across the whole
 				// collection, not per product type. Example: override 60 sets the existing row to
-				// 0.60 and adds a manual row at 0.40 with the same base amounts.
+				// 0.60 and adds a manual row at 0.40 with the same base amounts and multiplier.
 				if (lManualCommissionPercent < 100)
 				{
 					if (this.Commissions.Count == 1)
@@ -309,6 +310,7 @@ namespace Expand.Data.Objects
 						lSplitCommission.CommissionPercent = 1 - Commissions[0].CommissionPercent;
 						lSplitCommission.BaseSaleCommission = Commissions[0].BaseSaleCommission;
 						lSplitCommission.BaseVendorCommission = Commissions[0].BaseVendorCommission;
+						lSplitCommission.VendorCommissionMultiplier = Commissions[0].VendorCommissionMultiplier;
 						this.Commissions.Add(lSplitCommission);
 						lSplitCommission.UpdateCommissions(false);
 					}

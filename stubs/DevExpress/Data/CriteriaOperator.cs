@@ -29,12 +29,12 @@ namespace DevExpress.Data.Filtering
             return GroupOperator.Combine(GroupOperatorType.Or, operands);
         }
 
-        /// <summary>Registers (or replaces) a custom function by its name.</summary>
+        /// <summary>Registers a custom function by its name; throws if that name is already registered (as DevExpress documents).</summary>
         public static void RegisterCustomFunction(ICustomFunctionOperator customFunction)
         {
             lock (customFunctions)
             {
-                customFunctions[customFunction.Name] = customFunction;
+                customFunctions.Add(customFunction.Name, customFunction);
             }
         }
 

@@ -172,6 +172,8 @@ namespace DevExpress.Xpo
         internal void RaiseDeleted()
         {
             OnDeleted();
+            // Collections holding the object drop it (see XPBaseCollection.OnItemChanged).
+            ItemChanged?.Invoke(this, EventArgs.Empty);
         }
 
         internal void RaiseLoaded()

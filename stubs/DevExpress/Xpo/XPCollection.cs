@@ -474,6 +474,13 @@ namespace DevExpress.Xpo
 
         private void OnItemChanged(object sender, EventArgs e)
         {
+            // As in XPO, a deleted object leaves every collection that holds it.
+            if (((PersistentBase)sender).IsDeleted)
+            {
+                RemoveInternal((PersistentBase)sender);
+                return;
+            }
+
             ListChangedEventHandler handler = ListChanged;
             if (handler != null)
             {

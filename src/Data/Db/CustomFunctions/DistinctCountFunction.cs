@@ -17,6 +17,8 @@ namespace Expand.Data.Db.CustomFunctions
 
         public static void Register()
         {
+            // Registering a name twice throws, and every Initialize (each ExpandDb) calls this.
+            CriteriaOperator.UnregisterCustomFunction(Instance);
             CriteriaOperator.RegisterCustomFunction(Instance);
         }
 
