@@ -414,6 +414,10 @@ namespace Expand.Tests
                 Assert.NotEqual(default(DateTime), payment.StatusModifiedOn);
                 Assert.Equal(2m, payment.Multiplier);
                 Assert.Null(new SupplierCommissionPayment(session).FindVendorProduct());
+                // A multiplier written in the vendor's comments overrides the supplier's.
+                payment.VendorComments = "Paid at multiplier = 1.5 by agreement";
+                payment.UpdateDetails();
+                Assert.Equal(1.5m, payment.Multiplier);
             }
         }
 

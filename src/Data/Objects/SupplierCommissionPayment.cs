@@ -1027,6 +1027,7 @@ namespace Expand.Data.Objects
                 var len = k == -1 ? this.VendorComments.ToLower().Length - i : k - i;
                 var parsedMulti = this.Multiplier;
                 decimal.TryParse(this.VendorComments.Substring(i, len), out parsedMulti);
+                this.Multiplier = parsedMulti;
             }
 
             // A base within 0.02 of the inc-GST payable is taken to be GST-inclusive. It is
