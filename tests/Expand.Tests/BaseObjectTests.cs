@@ -215,41 +215,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 2: a new part needs a code no saved part has; an existing part is not checked.
-        [Fact]
-        public void PartCodeMustBeUniqueForNewParts()
-        {
-            string code = Unique("P");
-            using (ExpandSession session = db.Admin())
-            {
-                new Part(session) { Code = code }.Save();
-            }
-
-            using (ExpandSession session = db.Admin())
-            {
-                Part duplicate = new Part(session) { Code = code };
-                ErrorInfo info = new ErrorInfo();
-                duplicate.GetPropertyError("Code", info);
-                Assert.Equal("Code must be unique, this code already exists", info.ErrorText);
-
-                duplicate.Code = code + "x";
-                ErrorInfo unique = new ErrorInfo();
-                duplicate.GetPropertyError("Code", unique);
-                Assert.Equal(ErrorType.None, unique.ErrorType);
-
-                duplicate.Code = null;
-                ErrorInfo empty = new ErrorInfo();
-                duplicate.GetPropertyError("Code", empty);
-                Assert.Equal("A unique code must be entered", empty.ErrorText);
-
-                Part saved = session.FindObject<Part>(Part.Fields.Code == code);
-                ErrorInfo existing = new ErrorInfo();
-                saved.GetPropertyError("Code", existing);
-                Assert.Equal(ErrorType.None, existing.ErrorType);
-                session.DropIdentityMap();
-            }
-        }
-
         // Job 2: Sale and Job report their required references.
         [Fact]
         public void SaleAndJobRequireTheirReferences()

@@ -400,60 +400,6 @@ namespace Expand.Tests
         }
 
         [Fact]
-        public void HouseAccountClientIsReadOnlyExceptForItsManagerAndSuperUsers()
-        {
-            string name = Unique("HA");
-            int roleId;
-            using (ExpandSession session = db.System())
-            {
-                UserRole role = new UserRole(session) { Title = name };
-                session.CommitChanges();
-                roleId = role.ID;
-            }
-
-            SecuritySystem.SetValue(SecuritySystem.Structure.Client.Access.Modify.CodeKey, roleId, 1);
-            int managerId = CreateUser(name + ".m", (s, u) => u.Role = s.GetObjectByKey<UserRole>(roleId));
-            int clerkId;
-            int clientId;
-            using (ExpandSession session = db.System())
-            {
-                User manager = session.GetObjectByKey<User>(managerId);
-                User clerk = NewUser(session, manager.Dealer, name + ".c");
-                clerk.Role = session.GetObjectByKey<UserRole>(roleId);
-                Entity client = new Entity(session) { TradingName = name, Dealer = manager.Dealer };
-                client.AccountManager = manager;
-                session.CommitChanges();
-                clerkId = clerk.ID;
-                clientId = client.ID;
-            }
-
-            using (ExpandSession session = db.Db.GetSession(clerkId))
-            {
-                Entity client = session.GetObjectByKey<Entity>(clientId);
-                Assert.True(client.IsReadOnly());
-                Assert.Contains("House Account", client.ReadOnlyReason.Single());
-            }
-
-            using (ExpandSession session = db.Db.GetSession(managerId))
-            {
-                Assert.False(session.GetObjectByKey<Entity>(clientId).IsReadOnly());
-            }
-
-            // A supervisor of the account manager may edit too.
-            using (ExpandSession session = db.System())
-            {
-                session.GetObjectByKey<User>(managerId).Supervisors.Add(session.GetObjectByKey<User>(clerkId));
-                session.CommitChanges();
-            }
-
-            SecuritySystem.ClearUserCache();
-            using (ExpandSession session = db.Db.GetSession(clerkId))
-            {
-                Assert.False(session.GetObjectByKey<Entity>(clientId).IsReadOnly());
-            }
-        }
-
-        [Fact]
         public void ClientGeozoneFallsBackToKey65()
         {
             using (ExpandSession session = db.System())

@@ -308,21 +308,6 @@ namespace Expand.Tests
             Assert.Equal(root.AllItems.Count, root.AllItems.Select(i => i.CodeKey).Count());
         }
 
-        [Fact]
-        public void RoleClaimsCarryTheItemClaimType()
-        {
-            SecurityItem item = SecuritySystem.Structure.Sale.ApproveSales;
-            using (ExpandSession session = db.System())
-            {
-                UserRole role = NewRole(session, null, (item.CodeKey, 1));
-                session.CommitChanges();
-
-                System.Security.Claims.Claim claim = role.ToRoleInfo().Claims.Single();
-                Assert.Equal(item.ClaimType, claim.Type);
-                Assert.Equal("1", claim.Value);
-            }
-        }
-
         // ---- Job 18: row-level security ----
 
         private sealed class World

@@ -119,7 +119,7 @@ namespace Expand.Tests
                 UserRole top = new UserRole(session) { Title = Unique("top") };
                 UserRole middle = new UserRole(session) { Title = Unique("middle"), BaseRole = top };
                 UserRole leaf = new UserRole(session) { Title = Unique("leaf"), BaseRole = middle };
-                new UserRolePermission(session) { Role = leaf, Code = "SaleModify", Value = 7 };
+                new UserRolePermission(session) { Role = leaf, Code = SecuritySystem.Structure.Sale.ApproveSales.CodeKey, Value = 7 };
                 new UserRolePermission(session) { Role = middle, Code = "JobModify", Value = 1 };
                 session.CommitChanges();
 
@@ -130,7 +130,7 @@ namespace Expand.Tests
 
                 RoleInfo info = leaf.ToRoleInfo();
                 Claim claim = Assert.Single(info.Claims);
-                Assert.Equal(SecuritySystem.GetClaimType("SaleModify"), claim.Type);
+                Assert.Equal(SecuritySystem.Structure.Sale.ApproveSales.ClaimType, claim.Type);
                 Assert.Equal("7", claim.Value);
                 Assert.Equal("http://www.w3.org/2001/XMLSchema#integer32", claim.ValueType);
                 Assert.Equal("pririVel", claim.Issuer);
