@@ -3,6 +3,7 @@ using DevExpress.Data.Filtering;
 using Expand.Data;
 using Expand.Data.Objects;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -14,11 +15,6 @@ namespace Expand.Tests
         public AgreementTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         // Job 20: agreements and call plans.

@@ -6,6 +6,7 @@ using Expand.Data;
 using Expand.Data.Objects;
 using Expand.Security;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -17,11 +18,6 @@ namespace Expand.Tests
         public BaseObjectTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         /// <summary>A plain user, optionally with a role holding the given permissions ("Code" for value 1, or "Code=N").</summary>

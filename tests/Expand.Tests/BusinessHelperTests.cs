@@ -8,6 +8,7 @@ using Expand.Data.Objects;
 using Expand.Extensions;
 using Expand.Helpers;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -19,11 +20,6 @@ namespace Expand.Tests
         public BusinessHelperTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 10);
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using Expand.Data;
 using Expand.Data.Objects;
 using Expand.Security;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -19,11 +20,6 @@ namespace Expand.Tests
         public CollaborationTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         private static Dealer NewDealer(ExpandSession session, string name)

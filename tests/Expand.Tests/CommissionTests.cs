@@ -4,6 +4,7 @@ using DevExpress.Xpo;
 using Expand.Data;
 using Expand.Data.Objects;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -17,11 +18,6 @@ namespace Expand.Tests
         public CommissionTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         private static Dealer NewDealer(ExpandSession session)

@@ -13,6 +13,7 @@ using Expand.Data.Helpers;
 using Expand.Data.Objects;
 using Expand.Extensions;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -24,11 +25,6 @@ namespace Expand.Tests
         public CriteriaAndMetadataTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 10);
         }
 
         private static Dealer NewDealer(ExpandSession session, string name)

@@ -4,6 +4,7 @@ using DevExpress.Xpo;
 using Expand.Data;
 using Expand.Data.Objects;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -15,11 +16,6 @@ namespace Expand.Tests
         public SaleTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         private static Entity NewClient(ExpandSession session)

@@ -10,6 +10,7 @@ using Expand.Extensions;
 using Expand.Security;
 using Xunit;
 using static Expand.Data.Objects.UserRoleObjectAccess;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -21,11 +22,6 @@ namespace Expand.Tests
         public SecurityTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         private static UserRole NewRole(UnitOfWork session, UserRole baseRole = null, params (string Code, int Value)[] permissions)

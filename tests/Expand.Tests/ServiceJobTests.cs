@@ -5,6 +5,7 @@ using Expand.Data;
 using Expand.Data.Objects;
 using Xunit;
 using Action = Expand.Data.Objects.Action;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -16,11 +17,6 @@ namespace Expand.Tests
         public ServiceJobTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         private static ActionCategory NewActionCategory(ExpandSession session, decimal cost, decimal charge, bool timed = false, ActionCategory.SpecialRateType? rate = null)

@@ -44,6 +44,14 @@ namespace Expand.Tests
             }
         }
 
+        /// <summary>
+        /// A name no other test uses, since the tests share one database.
+        /// </summary>
+        public static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
         public ExpandSession System() => Db.GetSystemSession();
 
         public ExpandSession Admin() => Db.GetSession(AdminId);

@@ -8,6 +8,7 @@ using Expand.Data.Objects;
 using Expand.Security;
 using Expand.Security.Authentication;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -19,11 +20,6 @@ namespace Expand.Tests
         public UserAndSystemTests(TestDatabase db)
         {
             this.db = db;
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
         private int NewUser(string name, Action<User, ExpandSession> setup = null)
@@ -80,7 +76,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.System())
             {
                 User user = session.GetObjectByKey<User>(id);
-                Assert.StartsWith("mixed.case-", user.Username);
+                Assert.StartsWith("mixed.case", user.Username);
                 user.PasswordResetRequest = request;
                 user.TokenHash = "token-hash";
                 user.Inactive = true;
