@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -351,7 +353,10 @@ namespace Expand.Tests
                 Assert.Same(supplier, value.GetLinkObject());
                 value.ValueDate = new DateTime(2021, 3, 14);
                 Assert.Equal(new DateTime(2021, 3, 14), value.ValueDate);
+                List<string> changed = new List<string>();
+                ((INotifyPropertyChanged)value).PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
                 value.Value = "mar-2021";
+                Assert.Contains("Value", changed);
                 Assert.Equal(new DateTime(2021, 3, 1), value.ValueDate);
                 value.ValueBoolean = true;
                 Assert.True(value.ValueBoolean);

@@ -283,9 +283,7 @@ namespace Expand.Data.Objects
 			}
 			set
 			{
-				// Notified under lowercase "value", so listeners watching "Value" by name are not
-				// told about the change.
-				SetPropertyValue<string>("value", ref _value, value);
+				SetPropertyValue<string>("Value", ref _value, value);
 			}
 		}
 		/// <summary>
