@@ -39,6 +39,14 @@ namespace Expand.Tests
                 Assert.Equal("A" + agreementId, session.GetObjectByKey<Agreement>(agreementId).AgreementID);
                 Assert.Equal("C" + callPlanId, session.GetObjectByKey<Agreement>(callPlanId).AgreementID);
                 Assert.NotNull(session.FindObject<Agreement>(Agreement.Fields.AgreementID == "A" + agreementId));
+                // A coverage set on a stored agreement is written by the update.
+                session.GetObjectByKey<Agreement>(agreementId).Coverage = new AgreementCoverage(session) { Title = Unique("Cover") };
+                session.CommitChanges();
+            }
+
+            using (ExpandSession session = db.System())
+            {
+                Assert.NotNull(session.GetObjectByKey<Agreement>(agreementId).Coverage);
             }
         }
 

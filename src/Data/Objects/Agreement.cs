@@ -591,9 +591,7 @@ namespace Expand.Data.Objects
             }
             set
             {
-                // The change notice passes the column name "CoverID", not the property name
-                // Coverage.
-                SetPropertyValue("CoverID", ref fCoverage, value);
+                SetPropertyValue(nameof(Coverage), ref fCoverage, value);
             }
         }
         private AgreementCoverage fCoverage;
