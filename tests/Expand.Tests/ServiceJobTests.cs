@@ -72,6 +72,32 @@ namespace Expand.Tests
             }
         }
 
+        // Job 17: the legacy vendor text of a stored job and material is written by an update.
+        [Fact]
+        public void LegacyVendorTextIsWrittenByAnUpdate()
+        {
+            int jobId;
+            int materialId;
+            using (ExpandSession session = db.System())
+            {
+                Job job = new Job(session);
+                Material material = new Material(session);
+                job.Materials.Add(material);
+                session.CommitChanges();
+                jobId = job.ID;
+                materialId = material.ID;
+                job.VendorLegacy = "Old vendor";
+                material.VendorLegacyString = "Old vendor";
+                session.CommitChanges();
+            }
+
+            using (ExpandSession session = db.System())
+            {
+                Assert.Equal("Old vendor", session.GetObjectByKey<Job>(jobId).VendorLegacy);
+                Assert.Equal("Old vendor", session.GetObjectByKey<Material>(materialId).VendorLegacyString);
+            }
+        }
+
         [Fact]
         public void LineEditsOnExistingItemsReachTheJobTotals()
         {

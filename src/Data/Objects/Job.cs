@@ -1417,7 +1417,7 @@ namespace Expand.Data.Objects {
                 return fVendorLegacy;
             }
             set {
-                SetPropertyValue<string>("Vendor", ref fVendorLegacy, value);
+                SetPropertyValue<string>(nameof(VendorLegacy), ref fVendorLegacy, value);
             }
         }
         Vendor fVendor;

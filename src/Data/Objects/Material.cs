@@ -772,8 +772,7 @@ namespace Expand.Data.Objects
             }
             set
             {
-                // Reports the change under the Vendor property name, not VendorLegacyString.
-                SetPropertyValue(Fields.Vendor, ref fVendorLegacyString, value);
+                SetPropertyValue(Fields.VendorLegacyString, ref fVendorLegacyString, value);
                 if (IsLoading == false)
                 {
                     // Here prices are taken from the part only when a vendor string is present,
