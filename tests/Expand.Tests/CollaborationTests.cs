@@ -367,6 +367,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.System())
             {
                 ItemValue value = session.GetObjectByKey<ItemValue>(id);
+                Assert.Same(value, session.FindObject<ItemValue>(CriteriaOperator.Parse("ID = ? And Title = ?", id, value.ItemField.Title)));
                 Assert.True(value.ValueBoolean);
                 Assert.Equal(ItemValue.ItemValueLinkTypeEnum.Supplier, value.LinkType);
                 Assert.Equal(new[] { "Red", "Blue" }, value.ItemField.Values.ToArray());

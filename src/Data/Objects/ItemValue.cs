@@ -244,9 +244,9 @@ namespace Expand.Data.Objects
 		}
 
 		/// <summary>
-		/// Lets queries filter on the field title through the stored TaskType column.
+		/// Lets queries filter on the field title through ItemField, stored in the TaskType column.
 		/// </summary>
-		[PersistentAlias("TaskType.Title")]
+		[PersistentAlias("ItemField.Title")]
 		public string Title
 		{
 			get
