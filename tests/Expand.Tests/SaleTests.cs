@@ -377,6 +377,12 @@ namespace Expand.Tests
                 Assert.Equal(70m, sale.TotalRetainedEarningsPaymentsToDate);
                 Assert.Equal(2900m, sale.EstimatedSalePriceContractValue);
 
+                // A reporting share's aliases take the same sale totals as its getters.
+                SaleReportingAssignment share = new SaleReportingAssignment(session) { Sale = sale, Percent = 0.5m };
+                Assert.Equal(share.RetainedEarningsExpected, share.Evaluate(nameof(SaleReportingAssignment.RetainedEarningsExpected)));
+                Assert.Equal(share.RetainedEarningsToDate, share.Evaluate(nameof(SaleReportingAssignment.RetainedEarningsToDate)));
+                Assert.Equal(share.TotalCommissionExpected, share.Evaluate(nameof(SaleReportingAssignment.TotalCommissionExpected)));
+
                 // Awaiting payment only counts while the status is an ordered one.
                 Assert.Equal(0m, sale.TotalSaleCommissionAwaitingPayment);
                 SaleStatus ordered = NewStatus(session);

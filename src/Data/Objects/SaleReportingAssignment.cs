@@ -71,7 +71,7 @@ namespace Expand.Data.Objects
         /// sorting use.
         /// </summary>
         [Format("c2")]
-        [PersistentAlias("IsNull(Sale.TotalRetainedEarningsExpected,ToDecimal(0)) * Percent")]
+        [PersistentAlias("IsNull(Sale.TotalRetainedEarningsSubmitted,ToDecimal(0)) * Percent")]
         public decimal RetainedEarningsExpected
         {
             get
@@ -82,7 +82,7 @@ namespace Expand.Data.Objects
         }
 
         [Format("c2")]
-        [PersistentAlias("IsNull(Sale.TotalRetainedEarningsToDate, ToDecimal(0)) * Percent")]
+        [PersistentAlias("IsNull(Sale.TotalRetainedEarningsPaymentsToDate, ToDecimal(0)) * Percent")]
         public decimal RetainedEarningsToDate
         {
             get
@@ -92,7 +92,7 @@ namespace Expand.Data.Objects
         }
 
         [Format("c2")]
-        [PersistentAlias("IsNull(Sale.TotalSupplierCommissionsExpected, ToDecimal(0)) * Percent")]
+        [PersistentAlias("IsNull(Sale.TotalSupplierCommissionsSubmitted, ToDecimal(0)) * Percent")]
         public decimal TotalCommissionExpected
         {
             get
