@@ -146,8 +146,10 @@ namespace Expand.Tests
                 Assert.Equal(0.25m, material.Markup);
                 Assert.Equal(110m, material.UnitSellPriceInc);
                 Assert.Equal(330m, material.TotalSellPriceInc);
+                Assert.Equal(330m, material.Evaluate(nameof(Material.TotalSellPriceInc)));
                 material.IsTaxable = false;
                 Assert.Equal(100m, material.UnitSellPriceInc);
+                Assert.Equal(100m, material.Evaluate(nameof(Material.UnitSellPriceInc)));
                 // Setting a markup moves only the sell price.
                 material.Markup = 0.5m;
                 Assert.Equal(120m, material.UnitSellPrice);
@@ -531,6 +533,7 @@ namespace Expand.Tests
                 Assert.False(part.IsMobilePrepaid);
                 part.IsMobilePrepaid = true;
                 Assert.False(part.IsMobilePhonePlanAvailable);
+                Assert.Equal(true, part.Evaluate(nameof(Part.IsMobilePrepaid)));
                 Assert.True(part.IsMobilePhone);
 
                 part.IsStocktakeItemSerialised = true;

@@ -258,7 +258,7 @@ namespace Expand.Data.Objects
         /// Prepaid means a mobile phone not offered on a plan; for a non-phone part it is always
         /// false.
         /// </summary>
-        [PersistentAlias("Iif(IsMobilePhone,Not PlanIncludedPhone,False)")]
+        [PersistentAlias("Iif(IsMobilePhone,Not IsMobilePhonePlanAvailable,False)")]
         public bool IsMobilePrepaid
         {
             get

@@ -173,10 +173,10 @@ namespace Expand.Data.Objects
 
         /// <summary>
         /// This is the tax-inclusive price, so sell 100 at TaxRate 0.1 gives 110. TaxRate is a
-        /// fraction, not a percentage. The alias checks IsTaxableItem while the getter checks
-        /// IsTaxable, so keep the two in step.
+        /// fraction, not a percentage. The alias and the getter both check IsTaxable, so keep the
+        /// two in step.
         /// </summary>
-        [PersistentAlias("Iif(IsTaxableItem,UnitSellPrice*(1 + TaxRate),UnitSellPrice)")]
+        [PersistentAlias("Iif(IsTaxable,UnitSellPrice*(1 + TaxRate),UnitSellPrice)")]
         public decimal UnitSellPriceInc
         {
             get {
@@ -198,7 +198,7 @@ namespace Expand.Data.Objects
                 }
             }
         }
-        [PersistentAlias("Iif(IsTaxableItem,UnitCostPrice*(1 + TaxRate),UnitCostPrice)")]
+        [PersistentAlias("Iif(IsTaxable,UnitCostPrice*(1 + TaxRate),UnitCostPrice)")]
         public decimal UnitCostPriceInc
         {
             get {
