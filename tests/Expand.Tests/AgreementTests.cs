@@ -39,14 +39,17 @@ namespace Expand.Tests
                 Assert.Equal("A" + agreementId, session.GetObjectByKey<Agreement>(agreementId).AgreementID);
                 Assert.Equal("C" + callPlanId, session.GetObjectByKey<Agreement>(callPlanId).AgreementID);
                 Assert.NotNull(session.FindObject<Agreement>(Agreement.Fields.AgreementID == "A" + agreementId));
-                // A coverage set on a stored agreement is written by the update.
-                session.GetObjectByKey<Agreement>(agreementId).Coverage = new AgreementCoverage(session) { Title = Unique("Cover") };
+                // A coverage and an order number set on a stored agreement are written by the update.
+                Agreement stored = session.GetObjectByKey<Agreement>(agreementId);
+                stored.Coverage = new AgreementCoverage(session) { Title = Unique("Cover") };
+                stored.ContractOrderNumber = "PO-17";
                 session.CommitChanges();
             }
 
             using (ExpandSession session = db.System())
             {
                 Assert.NotNull(session.GetObjectByKey<Agreement>(agreementId).Coverage);
+                Assert.Equal("PO-17", session.GetObjectByKey<Agreement>(agreementId).ContractOrderNumber);
             }
         }
 

@@ -576,9 +576,7 @@ namespace Expand.Data.Objects
             }
             set
             {
-                // The change notice uses the name "OrderNumber", not the property name
-                // ContractOrderNumber.
-                SetPropertyValue(nameof(Fields.OrderNumber), ref fcontractOrderNumber, value);
+                SetPropertyValue(nameof(ContractOrderNumber), ref fcontractOrderNumber, value);
             }
         }
         private string fcontractOrderNumber;
