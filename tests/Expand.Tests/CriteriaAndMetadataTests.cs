@@ -202,7 +202,7 @@ namespace Expand.Tests
 
                 using (ExpandSession session = db.System())
                 {
-                    DateTime stored = Convert.ToDateTime(session.ExecuteScalar("SELECT ReminderDue FROM tblNote WHERE ID = " + noteId));
+                    DateTime stored = Convert.ToDateTime(db.Sql("SELECT ReminderDue FROM tblNote WHERE ID = $p0", noteId));
                     Assert.Equal(new DateTime(2025, 1, 14, 22, 30, 0).Ticks, stored.Ticks);
                     Note note = session.GetObjectByKey<Note>(noteId);
                     Assert.Equal(due, note.ReminderDue.Value);
@@ -212,7 +212,7 @@ namespace Expand.Tests
                     AnnouncementCategory category = session.GetObjectByKey<AnnouncementCategory>(categoryId);
                     Assert.Equal(background.ToArgb(), category.BackgroundColor.ToArgb());
                     Assert.Equal(Color.Transparent.ToArgb(), category.ForegroundColor.ToArgb());
-                    Assert.Equal((long)background.ToArgb(), Convert.ToInt64(session.ExecuteScalar("SELECT BackgroundColor FROM tblAnnouncementCategory WHERE ID = " + categoryId)));
+                    Assert.Equal((long)background.ToArgb(), Convert.ToInt64(db.Sql("SELECT BackgroundColor FROM tblAnnouncementCategory WHERE ID = $p0", categoryId)));
                 }
             }
             finally
@@ -238,7 +238,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.System())
             {
                 Assert.Null(session.GetObjectByKey<Note>(noteId).ReminderDue);
-                Assert.Equal(DBNull.Value, session.ExecuteScalar("SELECT ReminderDue FROM tblNote WHERE ID = " + noteId) ?? DBNull.Value);
+                Assert.Equal(DBNull.Value, db.Sql("SELECT ReminderDue FROM tblNote WHERE ID = $p0", noteId) ?? DBNull.Value);
                 Assert.Null(session.GetObjectByKey<Dealer>(dealerId).Logo);
             }
         }

@@ -402,7 +402,7 @@ namespace Expand.Tests
             {
                 if (session.GetObjectByKey<ElteraGeozone>(65) == null)
                 {
-                    session.ExecuteNonQuery("INSERT INTO tblElteraGeozone (ID, Display, Inactive) VALUES (65, 'Fallback', 0)");
+                    db.Sql("INSERT INTO tblElteraGeozone (ID, Display, Inactive) VALUES ($p0, $p1, $p2)", 65, "Fallback", false);
                 }
 
                 string postCode = FreshPostCode(session);

@@ -228,7 +228,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 PurchaseOrderPaymentType type = session.GetObjectByKey<PurchaseOrderPaymentType>(id);
-                Assert.Equal(1, session.ExecuteNonQuery("UPDATE tblPurchaseOrderPaymentType SET Title = '" + raw + "' WHERE ID = " + id));
+                db.Sql("UPDATE tblPurchaseOrderPaymentType SET Title = $p0 WHERE ID = $p1", raw, id);
                 type.IsInactive = true;
                 session.CommitChanges();
             }

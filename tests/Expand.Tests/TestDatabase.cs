@@ -4,6 +4,7 @@ using Expand.Core.Setting;
 using Expand.Data;
 using Expand.Data.Db;
 using Expand.Data.Objects;
+using Microsoft.Data.Sqlite;
 using Xunit;
 
 // The project keeps process-wide caches and host hooks in statics (DataModule, SecuritySystem,
@@ -52,13 +53,34 @@ namespace Expand.Tests
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
+        /// <summary>
+        /// Runs SQL on the database file itself, behind every session, with the values as the
+        /// parameters $p0, $p1 and so on; returns the first column of the first row.
+        /// </summary>
+        public object Sql(string sql, params object[] values)
+        {
+            using (SqliteConnection connection = new SqliteConnection("Data Source=" + FilePath))
+            {
+                connection.Open();
+                using (SqliteCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = sql;
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        command.Parameters.AddWithValue("$p" + i, values[i]);
+                    }
+                    return command.ExecuteScalar();
+                }
+            }
+        }
+
         public ExpandSession System() => Db.GetSystemSession();
 
         public ExpandSession Admin() => Db.GetSession(AdminId);
 
         public void Dispose()
         {
-            Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+            SqliteConnection.ClearAllPools();
             File.Delete(FilePath);
         }
     }
