@@ -64,7 +64,9 @@ namespace DevExpress.Xpo
                     return new List<PersistentBase>();
                 }
 
-                conditions.Add("\"ObjectType\" IN (" + string.Join(", ", ids.Select(i => i.ToString(CultureInfo.InvariantCulture))) + ")");
+                List<object> all = new List<object>(args ?? new object[0]);
+                conditions.Add("\"ObjectType\" IN (" + string.Join(", ", ids.Select(i => { all.Add(i); return "@p" + (all.Count - 1).ToString(CultureInfo.InvariantCulture); })) + ")");
+                args = all;
             }
 
             string keyColumn = SQLiteConnectionProvider.Quote(mapping.Key.MappingField);
