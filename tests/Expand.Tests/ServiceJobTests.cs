@@ -475,7 +475,7 @@ namespace Expand.Tests
 
             using (ExpandSession session = db.System())
             {
-                Part duplicate = new Part(session) { Code = code };
+                Part duplicate = new Part(session) { Code = code.ToLowerInvariant() };
                 Assert.False(duplicate.IsUniqueCode());
                 ErrorInfo info = new ErrorInfo();
                 duplicate.GetPropertyError(nameof(Part.Code), info);
