@@ -24,17 +24,6 @@ namespace Expand.Tests
             this.db = db;
         }
 
-        private static Dealer NewDealer(ExpandSession session, string name)
-        {
-            Dealer seeded = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
-            Dealer dealer = new Dealer(session);
-            dealer.Code = name;
-            dealer.TradingName = name;
-            dealer.Status = session.GetObjectByKey<DealerStatus>(seeded.Status.ID);
-            dealer.Category = session.GetObjectByKey<DealerCategory>(seeded.Category.ID);
-            return dealer;
-        }
-
         private int CreateUser(string name, Action<User> setup = null)
         {
             using (ExpandSession session = db.System())

@@ -27,12 +27,6 @@ namespace Expand.Tests
             this.db = db;
         }
 
-        private static Dealer NewDealer(ExpandSession session, string name)
-        {
-            Dealer office = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
-            return new Dealer(session) { Code = name, TradingName = name, Status = office.Status, Category = office.Category };
-        }
-
         [Fact]
         public void ValidateMemberFollowsReferencePaths()
         {

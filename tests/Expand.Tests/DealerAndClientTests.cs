@@ -22,17 +22,6 @@ namespace Expand.Tests
             this.db = db;
         }
 
-        private static Dealer NewDealer(ExpandSession session, string name)
-        {
-            Dealer seeded = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
-            Dealer dealer = new Dealer(session);
-            dealer.Code = name;
-            dealer.TradingName = name;
-            dealer.Status = session.GetObjectByKey<DealerStatus>(seeded.Status.ID);
-            dealer.Category = session.GetObjectByKey<DealerCategory>(seeded.Category.ID);
-            return dealer;
-        }
-
         private static User NewUser(ExpandSession session, Dealer dealer, string name)
         {
             User user = new User(session);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DevExpress.Xpo;
 using Expand.Core.Setting;
 using Expand.Data;
 using Expand.Data.Db;
@@ -51,6 +52,15 @@ namespace Expand.Tests
         public static string Unique(string prefix)
         {
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        /// <summary>
+        /// A new dealer with the seeded dealer's status and category.
+        /// </summary>
+        public static Dealer NewDealer(UnitOfWork session, string name)
+        {
+            Dealer office = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
+            return new Dealer(session) { Code = name, TradingName = name, Status = office.Status, Category = office.Category };
         }
 
         /// <summary>
