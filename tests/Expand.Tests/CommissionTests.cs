@@ -20,12 +20,6 @@ namespace Expand.Tests
             this.db = db;
         }
 
-        private static Dealer NewDealer(ExpandSession session)
-        {
-            Dealer office = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
-            return new Dealer(session) { Code = Unique("D"), TradingName = Unique("Dealer"), Status = office.Status, Category = office.Category };
-        }
-
         private static Sale NewSale(ExpandSession session, decimal multiplier)
         {
             Sale sale = new Sale(session) { Client = new Entity(session) { TradingName = Unique("Client") } };
@@ -68,8 +62,8 @@ namespace Expand.Tests
                 product.ServiceType = VendorServiceTypeEnum.ComplexData;
                 product.Descriptor = descriptor;
                 Sale sale = NewSale(session, 1.5m);
-                SaleDealerAssignment a = sale.AssignDealer(NewDealer(session), null);
-                SaleDealerAssignment b = sale.AssignDealer(NewDealer(session), null, 0.25m);
+                SaleDealerAssignment a = sale.AssignDealer(NewDealer(session, Unique("D")), null);
+                SaleDealerAssignment b = sale.AssignDealer(NewDealer(session, Unique("D")), null, 0.25m);
                 VendorService service = new VendorService(session) { Sale = sale, Quantity = 2 };
                 service.Product = product;
 
@@ -109,7 +103,7 @@ namespace Expand.Tests
             {
                 Supplier supplier = NewSupplier(session, 2m);
                 Sale sale = NewSale(session, 1m);
-                sale.AssignDealer(NewDealer(session), null);
+                sale.AssignDealer(NewDealer(session, Unique("D")), null);
                 VendorService service = new VendorService(session) { Sale = sale };
                 service.Product = NewProduct(session, supplier, 100m, 50m);
                 service.UpgradeFromService = NewProduct(session, supplier, 40m, 20m);
@@ -142,7 +136,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 Sale sale = NewSale(session, 1m);
-                sale.AssignDealer(NewDealer(session), null);
+                sale.AssignDealer(NewDealer(session, Unique("D")), null);
                 VendorService service = new VendorService(session) { Sale = sale };
                 service.Product = NewProduct(session, null, 100m, 50m);
                 VendorServiceCommission row = Assert.Single(service.Commissions);
@@ -160,7 +154,6 @@ namespace Expand.Tests
                 Assert.Equal(0.4m, split.CommissionPercent);
                 Assert.Equal(80m, split.BaseVendorCommission);
                 Assert.Equal(80m, service.TotalVendorCommissions);
-
 
                 // Cancelling a submitted service freezes what was submitted and drops its rows.
                 VendorService other = new VendorService(session) { Sale = sale };
@@ -187,7 +180,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 Sale sale = NewSale(session, 1m);
-                sale.AssignDealer(NewDealer(session), null);
+                sale.AssignDealer(NewDealer(session, Unique("D")), null);
                 VendorServiceProduct product = NewProduct(session, null, 100m, 50m);
                 product.ServiceType = VendorServiceTypeEnum.ComplexData;
                 VendorService service = new VendorService(session) { Sale = sale, OverrideServiceCommissionPercent = 40 };
@@ -265,7 +258,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 Sale sale = NewSale(session, 1m);
-                sale.AssignDealer(NewDealer(session), null);
+                sale.AssignDealer(NewDealer(session, Unique("D")), null);
                 VendorService service = new VendorService(session) { Sale = sale };
                 service.Product = NewProduct(session, null, 100m, 50m);
                 service.IsWithheld = true;
@@ -314,7 +307,7 @@ namespace Expand.Tests
             int dealerId;
             using (ExpandSession session = db.Admin())
             {
-                Dealer dealer = NewDealer(session);
+                Dealer dealer = NewDealer(session, Unique("D"));
                 AddBand(session, dealer, new DealerBandPattern(session) { Group = "NBN" }, 1.2m);
                 AddBand(session, dealer, new DealerBandPattern(session) { CommissionRateGroup = "X", Data1 = "24" }, 1.8m);
                 session.CommitChanges();
@@ -371,7 +364,7 @@ namespace Expand.Tests
                 product.CommissionCode = "MBL" + code;
                 product.CommissionRateGroup = "G2";
                 Sale sale = NewSale(session, 1m);
-                Dealer dealer = NewDealer(session);
+                Dealer dealer = NewDealer(session, Unique("D"));
                 AddBand(session, dealer, new DealerBandPattern(session) { CommissionRateGroup = "G2" }, 3m);
                 sale.AssignDealer(dealer, null);
                 session.CommitChanges();
@@ -423,7 +416,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 Sale sale = NewSale(session, 1m);
-                Dealer dealer = NewDealer(session);
+                Dealer dealer = NewDealer(session, Unique("D"));
                 sale.AssignDealer(dealer, null);
                 SupplierCommissionPayment payment = new SupplierCommissionPayment(session);
                 DealerPayment dealerPayment = new DealerPayment(session);
@@ -457,8 +450,8 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 Sale sale = NewSale(session, 1m);
-                sale.AssignDealer(NewDealer(session), null);
-                SaleDealerAssignment half = sale.AssignDealer(NewDealer(session), null, 0.5m);
+                sale.AssignDealer(NewDealer(session, Unique("D")), null);
+                SaleDealerAssignment half = sale.AssignDealer(NewDealer(session, Unique("D")), null, 0.5m);
                 SupplierCommissionPayment source = new SupplierCommissionPayment(session)
                 {
                     Description = "Line",

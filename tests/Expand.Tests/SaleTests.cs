@@ -23,12 +23,6 @@ namespace Expand.Tests
             return new Entity(session) { TradingName = Unique("Client") };
         }
 
-        private static Dealer NewDealer(ExpandSession session)
-        {
-            Dealer office = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
-            return new Dealer(session) { Code = Unique("D"), TradingName = Unique("Dealer"), Status = office.Status, Category = office.Category };
-        }
-
         private static User NewUser(ExpandSession session)
         {
             return new User(session) { Username = Unique("user"), Fullname = "Sale Tester" };
@@ -176,7 +170,7 @@ namespace Expand.Tests
                 SaleCategory billed = new SaleCategory(session) { Title = Unique("Cat"), BillingClient = billing };
                 SaleFinance finance = new SaleFinance(session) { Title = Unique("Fin"), SaleCategory = billed };
                 User manager = NewUser(session);
-                Dealer dealer = NewDealer(session);
+                Dealer dealer = NewDealer(session, Unique("D"));
                 dealer.AccountManager = manager;
                 Sale sale = new Sale(session) { Client = NewClient(session) };
                 Entity firstBillTo = sale.ClientToBill;
@@ -221,7 +215,7 @@ namespace Expand.Tests
                 Sale sale = new Sale(session) { Client = NewClient(session) };
                 Job job = new Job(session);
                 sale.InstallJob = job;
-                SaleDealerAssignment assignment = sale.AssignDealer(NewDealer(session), null);
+                SaleDealerAssignment assignment = sale.AssignDealer(NewDealer(session, Unique("D")), null);
                 VendorService service = new VendorService(session) { Sale = sale };
                 session.CommitChanges();
                 saleId = sale.ID;
@@ -255,10 +249,10 @@ namespace Expand.Tests
             int secondId;
             using (ExpandSession session = db.Admin())
             {
-                Dealer first = NewDealer(session);
+                Dealer first = NewDealer(session, Unique("D"));
                 User solutions = NewUser(session);
                 first.SaleSolutionManager = solutions;
-                Dealer second = NewDealer(session);
+                Dealer second = NewDealer(session, Unique("D"));
                 second.SaleSolutionManager = NewUser(session);
                 User person = NewUser(session);
                 Sale sale = new Sale(session) { Client = NewClient(session) };
@@ -303,8 +297,8 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 Sale sale = new Sale(session) { Client = NewClient(session) };
-                SaleDealerAssignment a = sale.AssignDealer(NewDealer(session), null);
-                SaleDealerAssignment b = sale.AssignDealer(NewDealer(session), null, 0.5m);
+                SaleDealerAssignment a = sale.AssignDealer(NewDealer(session, Unique("D")), null);
+                SaleDealerAssignment b = sale.AssignDealer(NewDealer(session, Unique("D")), null, 0.5m);
                 Assert.Equal(0.5m, a.AssignmentPercent);
 
                 // The newest edit keeps its share; older ones absorb the overflow, never below 0.
@@ -341,7 +335,7 @@ namespace Expand.Tests
             using (ExpandSession session = db.Admin())
             {
                 Sale sale = new Sale(session) { Client = NewClient(session), MultiplierOverride = 1m };
-                sale.AssignDealer(NewDealer(session), null);
+                sale.AssignDealer(NewDealer(session, Unique("D")), null);
                 NewService(session, sale, 100m, 60m).IsSubmitted = true;
                 NewService(session, sale, 50m, 20m);
                 new SupplierCommissionPayment(session) { AmountExGST = 70m, Sale = sale };
@@ -497,7 +491,7 @@ namespace Expand.Tests
         {
             using (ExpandSession session = db.Admin())
             {
-                Dealer dealer = NewDealer(session);
+                Dealer dealer = NewDealer(session, Unique("D"));
                 Sale sale = new Sale(session) { Client = NewClient(session), Category = new SaleCategory(session) { Title = "Fibre" } };
                 sale.AssignDealer(dealer, null);
                 session.CommitChanges();
