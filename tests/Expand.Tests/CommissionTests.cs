@@ -260,7 +260,8 @@ namespace Expand.Tests
                 Sale sale = NewSale(session, 1m);
                 sale.AssignDealer(NewDealer(session, Unique("D")), null);
                 VendorService service = new VendorService(session) { Sale = sale };
-                service.Product = NewProduct(session, null, 100m, 50m);
+                service.Product = NewProduct(session, null, 20m, 10m);
+                service.InstallationProduct = NewProduct(session, NewSupplier(session, 2m), 100m, 50m);
                 service.IsWithheld = true;
                 service.WithheldReason = "Query";
                 Assert.Equal(db.AdminId, service.WithheldBy.ID);
@@ -270,7 +271,7 @@ namespace Expand.Tests
                 Assert.Null(service.WithheldOn);
                 Assert.Equal(string.Empty, service.WithheldReason);
 
-                VendorServiceCommission row = Assert.Single(service.Commissions);
+                VendorServiceCommission row = service.Commissions.Single(c => c.ProductType == VendorServiceCommission.ProductTypeEnum.InstallationProduct);
                 row.ClaimRequired = true;
                 Assert.Equal("Claim", row.ClaimReference);
                 row.ClaimSubmitted = true;
@@ -285,6 +286,11 @@ namespace Expand.Tests
                 Assert.Equal(50m, row.SaleCommissions.Single().AmountPaid);
                 Assert.Equal(100m, sale.TotalSupplierCommissionsPaid);
                 Assert.Equal(50m, sale.TotalRetainedEarningsPaid);
+                // Withholding and releasing recalculate, and the paid line is updated in place.
+                service.IsWithheld = true;
+                service.IsWithheld = false;
+                Assert.Contains(row, service.Commissions);
+                Assert.Equal(100m, sale.TotalSupplierCommissionsPaid);
                 row.ClaimReference = "INV-7";
                 row.ClaimRequired = false;
                 Assert.Equal("INV-7", row.ClaimReference);

@@ -166,8 +166,8 @@ namespace Expand.Data.Objects
 		}
 
 		/// <summary>
-		/// A fresh UpdateSeq marks the commissions touched in this pass. UpdateCommissionForProduct
-		/// then deletes any non-manual commission still carrying an older sequence.
+		/// A fresh UpdateSeq marks the commissions touched in this pass. After all product slots,
+		/// any non-manual commission still carrying an older sequence is deleted.
 		/// </summary>
 		public virtual void UpdateCommissions(bool ClearCommissions = false)
 		{
@@ -211,6 +211,13 @@ namespace Expand.Data.Objects
 			UpdateCommissionForProduct(VendorServiceCommission.ProductTypeEnum.MroProduct, this.MroProduct, false);
 			UpdateCommissionForProduct(VendorServiceCommission.ProductTypeEnum.InstallationProduct, this.InstallationProduct, false);
 			UpdateCommissionForProduct(VendorServiceCommission.ProductTypeEnum.DeviceProduct, this.DeviceProduct, false);
+
+			// Once every slot is stamped, any non-manual row not stamped in this pass belongs to a
+			// product or split that no longer applies. Without a sale, nothing is touched.
+			foreach (VendorServiceCommission lObsoleteCommission in this.Commissions.Where(c => this.Sale != null && c.UpdateSeq != this.UpdateSeq && !c.IsManualCommission).ToList())
+			{
+				lObsoleteCommission.Delete(false);
+			}
 
 			OnChanged(nameof(TotalSaleCommissions));
 			OnChanged(nameof(TotalVendorCommissions));
@@ -446,14 +453,6 @@ namespace Expand.Data.Objects
 				lCommission.CommissionPercent = lCommissionPercent;
 				lCommission.UpdateSeq = this.UpdateSeq;
 				lCommission.UpdateCommissions(false);
-			}
-
-			// Any non-manual row not stamped in this pass belongs to a product or split that no
-			// longer applies. Because the check covers all product types, a later call in the same
-			// UpdateCommissions pass sees earlier rows already stamped and keeps them.
-			foreach (VendorServiceCommission lObsoleteCommission in this.Commissions.Where(c => c.UpdateSeq != this.UpdateSeq && !c.IsManualCommission).ToList())
-			{
-				lObsoleteCommission.Delete(false);
 			}
 		}
 
