@@ -113,7 +113,12 @@ namespace Expand.Tests
                 Assert.Equal(60m, service.TotalVendorCommissions);
 
                 // An MRO product clears the installation product and zeroes the device line.
-                service.InstallationProduct = NewProduct(session, supplier, 10m, 5m);
+                VendorServiceProduct installation = NewProduct(session, NewSupplier(session, 1.2m), 10m, 5m);
+                installation.CommissionRateGroup = "G2";
+                service.InstallationProduct = installation;
+                // A new contract type re-applies each line's own supplier multiplier.
+                service.ContractType = "Renewal";
+                Assert.Equal(1.2m, service.Commissions.Single(c => c.ProductType == VendorServiceCommission.ProductTypeEnum.InstallationProduct).VendorCommissionMultiplier);
                 service.MroProduct = NewProduct(session, supplier, 30m, 30m);
                 Assert.Null(service.InstallationProduct);
                 VendorServiceProduct device = NewProduct(session, supplier, 500m, 500m);

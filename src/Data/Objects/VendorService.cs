@@ -560,17 +560,16 @@ namespace Expand.Data.Objects
 					this.SaleCommissionMultiplier = lMultiplier;
 				}
 
-				decimal lVendorCommissionMultiplier = 1;
 				// The vendor multiplier is re-applied only when the product has a supplier. The
-				// per-type rules match those used in UpdateCommissionForProduct.
+				// per-type rules match those used in UpdateCommissionForProduct: each line takes
+				// its own product's supplier multiplier.
 				if (this.Product?.Supplier != null)
 				{
-					lVendorCommissionMultiplier = this.Product.Supplier.GetMultiplier(this.Product.ForVendorService(this), this.GetBestSubmissionDate(), 1);
 					foreach (VendorServiceCommission lComm in this.Commissions)
 					{
 						if (lComm.ProductType == VendorServiceCommission.ProductTypeEnum.InstallationProduct | lComm.ProductType == VendorServiceCommission.ProductTypeEnum.ServiceProduct | lComm.ProductType == VendorServiceCommission.ProductTypeEnum.UpgradeProduct)
 						{
-							lComm.VendorCommissionMultiplier = lVendorCommissionMultiplier;
+							lComm.VendorCommissionMultiplier = lComm.Product?.Supplier?.GetMultiplier(lComm.Product.ForVendorService(this), this.GetBestSubmissionDate(), 1) ?? 1;
 						}
 						else if (lComm.ProductType == VendorServiceCommission.ProductTypeEnum.DeviceProduct && this.MroProduct != null)
 						{
