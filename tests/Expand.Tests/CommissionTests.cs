@@ -77,6 +77,7 @@ namespace Expand.Tests
                 Assert.Equal(280m, completion.Amount);
                 Assert.Equal(2, submission.SaleCommissions.Count);
                 Assert.Equal(40.5m, submission.SaleCommissions.Single(c => c.SaleDealerAssignment == a).Amount);
+                Assert.All(submission.SaleCommissions, c => Assert.Equal(PaymentTypeEnum.Submission, c.CommissionType));
                 Assert.Equal(13.5m, submission.SaleCommissions.Single(c => c.SaleDealerAssignment == b).Amount);
                 Assert.Equal(400m, sale.TotalSupplierCommissions);
                 Assert.Equal(180m, sale.TotalSaleCommissions);

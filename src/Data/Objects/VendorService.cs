@@ -407,10 +407,11 @@ namespace Expand.Data.Objects
 					lCommission = new VendorServiceCommission(this.Session);
 					lCommission.Product = vsProduct;
 					lCommission.ProductType = ProductType;
+					// The type is set before the line is added, so its new dealer lines copy it.
+					lCommission.CommissionType = CommissionType;
 					this.Commissions.Add(lCommission);
 				}
 
-				lCommission.CommissionType = CommissionType;
 				lCommission.Product = vsProduct;
 				lCommission.VendorCommissionMultiplier = 1;
 				// && binds tighter than |, so the Supplier null check guards only the
