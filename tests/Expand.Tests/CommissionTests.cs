@@ -112,6 +112,9 @@ namespace Expand.Tests
                 Assert.Equal(-40m, upgrade.BaseVendorCommission);
                 Assert.Equal(-20m, upgrade.BaseSaleCommission);
                 Assert.Equal(60m, service.TotalVendorCommissions);
+                // The dealer has no band for the bonus product, so its line takes the service multiplier.
+                service.BonusProduct = NewProduct(session, supplier, 30m, 20m);
+                Assert.Equal(50m, sale.TotalSaleCommissions);
 
                 // An MRO product clears the installation product and zeroes the device line.
                 VendorServiceProduct installation = NewProduct(session, NewSupplier(session, 1.2m), 10m, 5m);

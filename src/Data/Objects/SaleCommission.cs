@@ -291,7 +291,8 @@ namespace Expand.Data.Objects
         /// <summary>
         /// Sets MultiplierOverride from the product type. VendorServiceCommission must not be null
         /// because it is read without a check. AroProduct, MroProduct and DeviceProduct get 1, and
-        /// BonusProduct gets the dealer's multiplier. Any other type keeps its current override.
+        /// BonusProduct gets the dealer's multiplier, or null without one. Any other type keeps its
+        /// current override.
         /// </summary>
         public void UpdateMultiplierOverride()
         {
@@ -309,6 +310,10 @@ namespace Expand.Data.Objects
                 if (VendorService != null && VendorService.Sale != null && VendorService.Sale.Dealer != null)
                     MultiplierOverride = VendorService.Sale.Dealer.GetMultiplier(VendorService?.BonusProduct?.ForVendorService(VendorService), VendorService.GetBestSubmissionDate(), decimal.MinValue);
                 else
+                    MultiplierOverride = null;
+                // decimal.MinValue marks a dealer with no matching band, which falls back the
+                // same way.
+                if (MultiplierOverride == decimal.MinValue)
                     MultiplierOverride = null;
             }
 
