@@ -422,6 +422,9 @@ namespace Expand.Tests
                 payment.VendorComments = "Paid at multiplier = 1.5 by agreement";
                 payment.UpdateDetails();
                 Assert.Equal(1.5m, payment.Multiplier);
+                payment.VendorComments = "Paid at multiplier = n/a";
+                payment.UpdateDetails();
+                Assert.Equal(2m, payment.Multiplier);
             }
         }
 

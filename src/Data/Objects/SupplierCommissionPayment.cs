@@ -1025,9 +1025,11 @@ namespace Expand.Data.Objects
                 var i = this.VendorComments.ToLower().IndexOf("multiplier = ") + "multiplier = ".Length;
                 var k = this.VendorComments.ToLower().IndexOf(" ", i);
                 var len = k == -1 ? this.VendorComments.ToLower().Length - i : k - i;
-                var parsedMulti = this.Multiplier;
-                decimal.TryParse(this.VendorComments.Substring(i, len), out parsedMulti);
-                this.Multiplier = parsedMulti;
+                // An unreadable value leaves the multiplier as it was.
+                if (decimal.TryParse(this.VendorComments.Substring(i, len), out var parsedMulti))
+                {
+                    this.Multiplier = parsedMulti;
+                }
             }
 
             // A base within 0.02 of the inc-GST payable is taken to be GST-inclusive. It is
