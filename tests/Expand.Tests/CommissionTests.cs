@@ -455,7 +455,9 @@ namespace Expand.Tests
                 Assert.Null(dealerPayment.Sale);
 
                 Assert.Equal("INV9-0007-00000042", SupplierCommissionPayment.GetUniqueID("INV9", 7, 42));
-                payment.Invoice = new SupplierCommissionInvoice(session) { ReferenceNumber = "INV9" };
+                payment.Invoice = new SupplierCommissionInvoice(session) { ReferenceNumber = "INV9", TotalAmountIncGST = 187m };
+                Assert.Equal(170m, payment.Invoice.TotalAmountExGST);
+                Assert.Equal(170m, Convert.ToDecimal(payment.Invoice.EvaluateAlias("TotalAmountExGST")));
                 payment.LineNumber = 7;
                 Assert.Equal(SupplierCommissionPayment.GetUniqueID("INV9", 7, payment.ID), payment.UniqueID);
             }

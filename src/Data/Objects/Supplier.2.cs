@@ -954,13 +954,11 @@ namespace Expand.Data.Objects
         public decimal TotalAmountGST => TotalAmountIncGST - TotalAmountExGST;
 
         /// <summary>
-        /// TotalAmountExGST divides the tax-inclusive total by TaxRate, so TaxRate must be the
-        /// gross-up factor (for example 1.1), not the percentage; with TaxRate 1.1 and
-        /// TotalAmountIncGST 110.00 the result is 100.00. A TaxRate of zero makes the division
-        /// throw in memory and fail in the database expression as well.
+        /// TotalAmountExGST divides the tax-inclusive total by 1 + TaxRate; with TaxRate 0.1 and
+        /// TotalAmountIncGST 110.00 the result is 100.00.
         /// </summary>
-        [PersistentAlias("Round(TotalAmountIncGST / TaxRate,2)"), Format("c2")]
-        public decimal TotalAmountExGST => Math.Round(TotalAmountIncGST / TaxRate, 2, MidpointRounding.AwayFromZero);
+        [PersistentAlias("Round(TotalAmountIncGST / (1 + TaxRate),2)"), Format("c2")]
+        public decimal TotalAmountExGST => Math.Round(TotalAmountIncGST / (1 + TaxRate), 2, MidpointRounding.AwayFromZero);
 
         /// <summary>
         /// An invoice with no payments sums to zero in memory, so the difference then equals the
