@@ -487,11 +487,9 @@ namespace Expand.Tests
                 Assert.Equal(Math.Round(22.5m * (1 + payment.TaxRate), 2, MidpointRounding.AwayFromZero), payment.AmountIncGST);
                 Assert.Equal(payment.AmountIncGST - 22.5m, payment.AmountGST);
 
-                // Create leaves the assignment unlinked, so a plain SetAmount changes nothing yet.
+                // Create links the assignment and its sale, so a plain SetAmount recalculates.
+                Assert.Equal(22.5m, sale.TotalDealerPayments);
                 source.DealerMultiplier = 2m;
-                payment.SetAmount();
-                Assert.Equal(22.5m, payment.AmountExGST);
-                payment.SaleDealerAssignment = half;
                 payment.SetAmount();
                 Assert.Equal(30m, payment.AmountExGST);
                 session.CommitChanges();

@@ -37,9 +37,9 @@ namespace Expand.Data.Objects
         public DealerPayment(UnitOfWork Session) : base(Session) { }
 
         /// <summary>
-        /// Builds a payment from a supplier commission payment and one dealer's assignment share.
-        /// The quantity, base amount, percentage and multiplier come from the supplier payment. The
-        /// deal share comes from the assignment.
+        /// Builds a payment from a supplier commission payment and one dealer's assignment share,
+        /// linked to that assignment and its sale. The quantity, base amount, percentage and
+        /// multiplier come from the supplier payment. The deal share comes from the assignment.
         /// </summary>
         public static DealerPayment Create(SupplierCommissionPayment SupplierCommissionPayment, SaleDealerAssignment DealerAssignment)
         {
@@ -48,6 +48,8 @@ namespace Expand.Data.Objects
             // set. The XPO association then links it back, so the payment already belongs to its
             // supplier payment when SetAmount runs.
             SupplierCommissionPayment.DealerPayments.Add(This);
+            This.SaleDealerAssignment = DealerAssignment;
+            This.Sale = DealerAssignment.Sale;
             var s = SupplierCommissionPayment;
             var q = s.Quantity;
             This.SetAmount(q, s.DealerBaseAmount, s.PaymentPercentage, s.DealerMultiplier, DealerAssignment.AssignmentPercent);
