@@ -242,7 +242,8 @@ namespace Expand.Tests
         }
 
         // Job 3: an existing record is read-only without the Modify right, or when it belongs to
-        // another dealer and the user's filter stops at Dealer; new records never are.
+        // another dealer and the user's filter stops at Dealer; new records never are, nor any to
+        // a super user.
         [Fact]
         public void IsReadOnlyFollowsTheModifyRightAndTheDealerFilter()
         {
@@ -275,6 +276,7 @@ namespace Expand.Tests
             Assert.False(readOnly(dealerOnly, own));
             Assert.True(readOnly(dealerOnly, foreign));
             Assert.False(readOnly(everyone, foreign));
+            Assert.False(readOnly(db.AdminId, foreign));
             using (ExpandSession session = db.Db.GetSession(plain))
             {
                 Assert.False(new Entity(session).IsReadOnly());

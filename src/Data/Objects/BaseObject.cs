@@ -751,7 +751,8 @@ namespace Expand.Data.Objects
         /// <summary>
         /// Existing records are read-only when the user lacks Modify rights on the type. For
         /// dealer-linked records, they are also read-only when the record belongs to another dealer
-        /// and the user's filter is not All. New records are never read-only.
+        /// and the user's filter is not All, unless the user is a super user. New records are never
+        /// read-only.
         /// </summary>
         public virtual bool IsReadOnly()
         {
@@ -765,7 +766,7 @@ namespace Expand.Data.Objects
 
                 var sc = SecuritySystem.Structure.FindForType<ISecurityFilter>(GetType());
                 var userInfo = SecuritySystem.GetInfo(ISession.UserId);
-                if (sc != null && this is IDealerLinkObject && !(((IDealerLinkObject)this).DealerLinked.ID == userInfo.DealerId) && !(sc.Filter.Value(ISession.UserId) == (int)SecurityFilterLevel.All))
+                if (sc != null && this is IDealerLinkObject && !(((IDealerLinkObject)this).DealerLinked.ID == userInfo.DealerId) && !(sc.Filter.Value(ISession.UserId) == (int)SecurityFilterLevel.All) && !SecuritySystem.IsSuperUser(ISession.UserId))
                 {
                     // For a foreign dealer, the record is read-only when the filter is DealerGroup
                     // or narrower, or when that dealer is in the user's dealer group.
