@@ -197,7 +197,8 @@ namespace Expand.Security
 
 
         /// <summary>
-        /// The overall value is the highest stored value across the given roles.
+        /// The overall value is the highest stored value across the given roles, or -1 when none
+        /// of them holds the key.
         /// </summary>
         public static PermissionResult GetPermissionValue(String Key, params int[] RoleIds)
         {
@@ -211,7 +212,7 @@ namespace Expand.Security
                     values.Add(new PermissionResult.PermissionResultItem(item.Title, item.Value, !RoleIds.Contains(item.RoleID)));
                 }
 
-                return new PermissionResult(res.Max(r => r.Value), values);
+                return new PermissionResult(values.Select(v => v.Value).DefaultIfEmpty(-1).Max(), values);
             }
         }
 

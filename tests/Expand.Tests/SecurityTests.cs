@@ -270,6 +270,11 @@ namespace Expand.Tests
             // Both roles were asked for, so neither row counts as inherited.
             Assert.False(own.IsInherited);
             Assert.False(inherited.IsInherited);
+
+            // A key no role holds is not defined.
+            PermissionResult none = SecuritySystem.GetPermissionValue(SecuritySystem.Structure.Sale.ApproveSales.CodeKey, child.ID);
+            Assert.Equal(-1, none.Value);
+            Assert.Empty(none.Results);
         }
 
         // ---- Job 17: the permission catalogue ----
