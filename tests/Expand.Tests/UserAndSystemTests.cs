@@ -134,15 +134,23 @@ namespace Expand.Tests
             }
         }
 
-        // Job 33: the user snapshot carries the user's fields, dealer and whole role chain;
+        // Job 33: the user snapshot carries the user's fields, dealer, whole role chain and everyone
+        // below the user;
         // UpdateUser writes back changes, reports them, and refuses another user.
         [Fact]
         public void UserInfoSnapshotsAndUpdatesTheUser()
         {
             int roleId = 0;
             int baseRoleId = 0;
+            int[] supervisedIds = null;
             int id = NewUser("snap", (u, s) =>
             {
+                User[] below = Enumerable.Range(0, 3).Select(i => new User(s) { Username = Unique("below"), Fullname = "below Test" }).ToArray();
+                u.Supervises.Add(below[0]);
+                u.Supervises.Add(below[1]);
+                below[1].Supervises.Add(below[2]);
+                u.Phone = "02 5550 1234";
+                u.Position = "Team lead";
                 UserRole baseRole = new UserRole(s) { Title = Unique("base") };
                 u.Role = new UserRole(s) { Title = Unique("role"), BaseRole = baseRole };
                 u.Dealer = s.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
@@ -151,6 +159,7 @@ namespace Expand.Tests
                 s.CommitChanges();
                 roleId = u.Role.ID;
                 baseRoleId = baseRole.ID;
+                supervisedIds = below.Select(b => b.ID).ToArray();
             });
             int otherId = NewUser("other");
 
@@ -165,6 +174,9 @@ namespace Expand.Tests
                 Assert.True(info.IsSalesPerson);
                 Assert.Equal(user.Dealer.ID, info.Dealer.ID);
                 Assert.Equal(new[] { baseRoleId, roleId }, info.Roles.Keys.OrderBy(k => k).ToArray());
+                Assert.Equal(supervisedIds, info.Supervises.Select(s => s.ID).OrderBy(k => k).ToArray());
+                Assert.Equal("02 5550 1234", info.Phone);
+                Assert.Equal("Team lead", info.Position);
 
                 Assert.False(info.UpdateUser(user));
                 info.EmailAddress = "renamed@example.test";

@@ -136,6 +136,8 @@ namespace Expand.Data.Objects {
             this.Initials = User.Initials;
             this.EmailAddress = User.EmailAddress;
             this.Mobile = User.Mobile;
+            this.Phone = User.Phone;
+            this.Position = User.Position;
             this.GUID = User.GUID;
             this.FirstName = User.FirstName;
             this.LastName = User.LastName;
@@ -152,7 +154,9 @@ namespace Expand.Data.Objects {
 
             this.Dealer = User.Dealer?.ToDealerInfo();
             this.DealerGroup = User.DealerGroup?.ToDealerGroupInfo();
-            var Supervises = this.Supervises;
+            var Supervises = new Dictionary<int, UserInfo>();
+            User.AddSupervisesUserInfoList(ref Supervises);
+            this.Supervises = Supervises.Values;
 
             foreach (var item in User.DealersManaged) {
                 if (!this.DealersManaged.ContainsKey(item.ID)) {
