@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Expand.Data;
 using Expand.Data.Objects;
 using Expand.Extensions;
 using DevExpress.Xpo;
 using Xunit;
+using static Expand.Tests.TestDatabase;
 
 namespace Expand.Tests
 {
@@ -46,10 +48,29 @@ namespace Expand.Tests
             }
         }
 
+        // A reload starts afresh: dealers no longer managed, roles no longer held and band
+        // assignments gone are dropped.
         [Fact]
         public void CacheKeepsAUserUntilUpdatedOrRemoved()
         {
             int userId = CreateUser("Cache First");
+            int[] dealerIds;
+            int managerId, bandId;
+            using (ExpandSession session = db.System())
+            {
+                User user = session.GetObjectByKey<User>(userId);
+                Dealer[] dealers = { NewDealer(session, Unique("DLRA")), NewDealer(session, Unique("DLRB")) };
+                user.DealersManaged.Add(dealers[0]);
+                user.DealersManaged.Add(dealers[1]);
+                user.Dealer = dealers[0];
+                user.Role = new UserRole(session) { Title = Unique("Sales"), BaseRole = new UserRole(session) { Title = Unique("Staff") } };
+                UserRole manager = new UserRole(session) { Title = Unique("Manager") };
+                DealerBandTemplateAssignment band = new DealerBandTemplateAssignment(session) { Dealer = dealers[0], EffectiveFrom = new DateTime(2020, 1, 1) };
+                session.CommitChanges();
+                dealerIds = dealers.Select(d => d.ID).ToArray();
+                managerId = manager.ID;
+                bandId = band.ID;
+            }
             using (UserInfoCacheManager cache = new UserInfoCacheManager(db.Db.DataLayer))
             {
                 MainUserInfo first = cache.GetUser(userId);
@@ -59,11 +80,28 @@ namespace Expand.Tests
                 SetFullname(userId, "Cache Second");
                 Assert.Same(first, cache.GetUser(userId));
                 Assert.Equal("Cache First", cache.GetUser(userId).Fullname);
+                using (ExpandSession session = db.System())
+                {
+                    User user = session.GetObjectByKey<User>(userId);
+                    user.DealersManaged.Remove(session.GetObjectByKey<Dealer>(dealerIds[1]));
+                    user.Role = session.GetObjectByKey<UserRole>(managerId);
+                    session.CommitChanges();
+                }
 
                 // UpdateUser reloads the cached entry in place.
                 cache.UpdateUser(userId);
                 Assert.Same(first, cache.GetUser(userId));
                 Assert.Equal("Cache Second", first.Fullname);
+                Assert.Equal(new[] { dealerIds[0] }, first.DealersManaged.Keys);
+                Assert.Equal(new[] { managerId }, first.Roles.Keys);
+                using (UnitOfWork uow = new UnitOfWork(db.Db.DataLayer))
+                {
+                    cache.UpdateUser(uow, userId);
+                    Assert.Single(first.Dealer.BandAssignments);
+                    uow.GetObjectByKey<DealerBandTemplateAssignment>(bandId).Dealer = null;
+                    cache.UpdateUser(uow, userId);
+                    Assert.Empty(first.Dealer.BandAssignments);
+                }
 
                 SetFullname(userId, "Cache Third");
                 cache.RemoveUser(userId);

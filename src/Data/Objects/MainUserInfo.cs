@@ -12,9 +12,10 @@ namespace Expand.Data.Objects {
         public override void LoadUser(User User) {
             base.LoadUser(User);
 
-            // Dealer is populated by base.LoadUser, so this must run after it; existing assignment
-            // IDs are kept.
+            // Dealer is populated by base.LoadUser, so this must run after it; the assignments
+            // start empty.
             if (User.Dealer != null) {
+                this.Dealer.BandAssignments.Clear();
                 foreach (var Assignment in User.Dealer.BandAssignments) {
                     if (!this.Dealer.BandAssignments.ContainsKey(Assignment.ID)) {
                         this.Dealer.BandAssignments.Add(Assignment.ID, Assignment.ToDealerBandTemplateAssignmentInfo());

@@ -125,8 +125,8 @@ namespace Expand.Data.Objects {
             return RetVal;
         }
         /// <summary>
-        /// Copies all fields from the stored user. Dictionaries are only added to, so repeated
-        /// loads keep existing entries.
+        /// Copies all fields from the stored user. Each load starts from empty dictionaries, so a
+        /// repeated load drops dealers and roles the user no longer has.
         /// </summary>
         public virtual void LoadUser(User User) {
             this.ID = User.ID;
@@ -158,6 +158,7 @@ namespace Expand.Data.Objects {
             User.AddSupervisesUserInfoList(ref Supervises);
             this.Supervises = Supervises.Values;
 
+            this.DealersManaged.Clear();
             foreach (var item in User.DealersManaged) {
                 if (!this.DealersManaged.ContainsKey(item.ID)) {
                     this.DealersManaged.Add(item.ID, item.ToDealerInfo());
@@ -166,6 +167,7 @@ namespace Expand.Data.Objects {
             // Roles is read into a local so the role record can fill the same dictionary by
             // reference.
             var Roles = this.Roles;
+            Roles.Clear();
             User.Role?.AddRoleInfoList(ref Roles);
 
 
