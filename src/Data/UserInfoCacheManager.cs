@@ -150,6 +150,7 @@ namespace Expand.Data
                     else
                     {
                         Cache[userId].User.LoadUser(user);
+                        Cache[userId].LastUpdated = DateTime.Now;
                     }
                 }
             }
@@ -255,7 +256,7 @@ namespace Expand.Data
         T fUser;
 
         /// <summary>
-        /// Assigning User resets LastUpdated; reloading through User.LoadUser in place does not.
+        /// Assigning User resets LastUpdated, as does UpdateUser when it reloads the entry in place.
         /// </summary>
         public T User
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Expand.Data;
 using Expand.Data.Objects;
 using Expand.Extensions;
@@ -49,7 +50,7 @@ namespace Expand.Tests
         }
 
         // A reload starts afresh: dealers no longer managed, roles no longer held and band
-        // assignments gone are dropped.
+        // assignments gone are dropped, and the entry counts as fresh again.
         [Fact]
         public void CacheKeepsAUserUntilUpdatedOrRemoved()
         {
@@ -87,6 +88,9 @@ namespace Expand.Tests
                     user.Role = session.GetObjectByKey<UserRole>(managerId);
                     session.CommitChanges();
                 }
+                UserInfoCacheItem<MainUserInfo> entry = ((Dictionary<int, UserInfoCacheItem<MainUserInfo>>)typeof(UserInfoCacheManager<MainUserInfo>)
+                    .GetField("Cache", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cache))[userId];
+                entry.LastUpdated = DateTime.Now.AddHours(-1);
 
                 // UpdateUser reloads the cached entry in place.
                 cache.UpdateUser(userId);
@@ -94,6 +98,7 @@ namespace Expand.Tests
                 Assert.Equal("Cache Second", first.Fullname);
                 Assert.Equal(new[] { dealerIds[0] }, first.DealersManaged.Keys);
                 Assert.Equal(new[] { managerId }, first.Roles.Keys);
+                Assert.True(entry.LastUpdated > DateTime.Now.AddMinutes(-1));
                 using (UnitOfWork uow = new UnitOfWork(db.Db.DataLayer))
                 {
                     cache.UpdateUser(uow, userId);
