@@ -271,9 +271,8 @@ namespace Expand.Data
             set
             {
                 fUserActivityReportSettings = value;
-                // The handlers attached at this moment are forwarded, so child changes reach them
-                // as they are; handlers added later do not receive child changes.
-                fUserActivityReportSettings.PropertyChanged += PropertyChanged;
+                // Child changes go through this setting's own change handling.
+                fUserActivityReportSettings.PropertyChanged += (sender, e) => OnChanged(e.PropertyName);
             }
         }
 

@@ -153,20 +153,26 @@ namespace Expand.Tests
                 user.Settings.Save();
                 session.CommitChanges();
             }
-            // An unchanged value raises nothing; a child change reaches a handler attached before the
-            // child was created.
+            // An unchanged value raises nothing; a child change goes through the same handling.
             Assert.Equal(new[] { "ShowHeader", "ShowNoteDiscussionView", "SalesSoldReport", "NotesCreatedReport" }, changed);
-            Assert.Equal(2, settingChangedCalls);
+            Assert.Equal(4, settingChangedCalls);
 
             using (ExpandSession session = db.System())
             {
-                UserSetting settings = session.GetObjectByKey<User>(userId).Settings;
+                User user = session.GetObjectByKey<User>(userId);
+                UserSetting settings = user.Settings;
                 Assert.True(settings.ShowHeader);
                 Assert.False(settings.ShowThumbnails);
                 Assert.True(settings.ShowNoteDiscussionView);
                 Assert.Equal(UserActivityReportSetting.ReportFrequencyEnum.Weekly, settings.UserActivityReportSettings.SalesSoldReport);
                 Assert.Equal(UserActivityReportSetting.ReportFrequencyEnum.Both, settings.UserActivityReportSettings.NotesCreatedReport);
                 Assert.Equal(UserActivityReportSetting.ReportFrequencyEnum.None, settings.UserActivityReportSettings.SalesWatchedReport);
+
+                // Settings loaded from stored data signal and save a child change too.
+                settings.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+                settings.UserActivityReportSettings.SalesWatchedReport = UserActivityReportSetting.ReportFrequencyEnum.Daily;
+                Assert.Equal("SalesWatchedReport", changed.Last());
+                Assert.Equal(UserActivityReportSetting.ReportFrequencyEnum.Daily, UserSetting.FromJson(null, user.SettingsData).UserActivityReportSettings.SalesWatchedReport);
             }
         }
 
