@@ -361,7 +361,7 @@ namespace Expand.Tests
         }
 
         // Job 36: a new setting takes its defaults, a stored 0 upload size reads as 5, and the
-        // snapshot carries the values.
+        // snapshot carries the values; an update of the stored setting keeps its RCTI report.
         [Fact]
         public void SettingDefaultsAndSnapshot()
         {
@@ -383,6 +383,15 @@ namespace Expand.Tests
                 Assert.True(info.AutoAuthoriseClientHardware);
                 session.DropIdentityMap();
                 Assert.Equal(session.GetSetting().ID, session.GetSetting().ToSettingInfo().ID);
+            }
+            using (ExpandSession session = db.System())
+            {
+                session.GetSetting().DefaultRCTIReport = new ReportInfo(session) { Title = Unique("rcti") };
+                session.CommitChanges();
+            }
+            using (ExpandSession session = db.System())
+            {
+                Assert.NotNull(session.GetSetting().DefaultRCTIReport);
             }
         }
 

@@ -161,7 +161,11 @@ namespace Expand.Data.Objects
             set { this.SetPropertyValue(nameof(DBVersion), ref this.fDBVersion, value); }
         }
 
-        public ReportInfo DefaultRCTIReport { get; set; }
+        public ReportInfo DefaultRCTIReport
+        {
+            get { return this.fDefaultRCTIReport; }
+            set { this.SetPropertyValue(nameof(DefaultRCTIReport), ref this.fDefaultRCTIReport, value); }
+        }
 
         public int FileInactivityClosureTime
         {
