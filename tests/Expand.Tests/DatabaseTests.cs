@@ -63,7 +63,8 @@ namespace Expand.Tests
             }
         }
 
-        // Job 1: ExpandDb on a file with no database creates the schema and seeds every default row.
+        // Job 1: ExpandDb on a file with no database creates the schema and seeds every default row;
+        // on a file that can't be opened it reports an error.
         [Fact]
         public void ExpandDbOnNewFileCreatesSchemaAndSeedsDefaults()
         {
@@ -105,6 +106,8 @@ namespace Expand.Tests
                     Assert.True(labour.IsTimed);
                     Assert.Equal("COD", session.FindObject<EntityAccountStatus>(EntityAccountStatus.Fields.IsDefault == true).Title);
                 }
+                ExpandDb broken = new ExpandDb(null, new eXpandDbSetting(new TestSiteSetting { ConnectionString = "Data Source=/no-such-dir/x.db" }));
+                Assert.Equal(eXpandDbInitializeResultEnum.Error, broken.Initialize());
             }
             finally
             {

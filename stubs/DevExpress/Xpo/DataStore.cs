@@ -20,7 +20,8 @@ namespace DevExpress.Xpo.DB.Helpers
 
 namespace DevExpress.Xpo.DB.Exceptions
 {
-    /// <summary>The database could not be opened; InnerException is the driver's exception.</summary>
+    /// <summary>The database could not be opened; InnerException is the driver's exception. The
+    /// stand-in does not raise it: the provider's own exception comes through unwrapped.</summary>
     public class UnableToOpenDatabaseException : Exception
     {
         public UnableToOpenDatabaseException(string connectionString, Exception innerException)
@@ -103,7 +104,7 @@ namespace DevExpress.Xpo.DB
             }
             catch (ArgumentException)
             {
-                // Reported as UnableToOpenDatabaseException when a connection is opened.
+                // Reported by the provider itself when a connection is opened.
             }
         }
 
@@ -484,7 +485,7 @@ namespace DevExpress.Xpo.DB
             catch (Exception ex) when (ex is SqliteException || ex is ArgumentException || ex is InvalidOperationException)
             {
                 connection?.Dispose();
-                throw new UnableToOpenDatabaseException(connectionString, ex);
+                throw;
             }
         }
 
