@@ -128,6 +128,7 @@ namespace Expand.Tests
                 Dealer dealer = session.GetObjectByKey<Dealer>(id);
                 dealer.ElteraTNDAStatus = DealerElteraStatusEnum.Unknown;
                 dealer.ElteraTDAStatus = (DealerElteraStatusEnum)1;
+                dealer.Address1 = dealer.Suburb = dealer.State = dealer.PostalAddress1 = null;
                 User user = dealer.Users.Single();
                 user.Inactive = true;
                 session.CommitChanges();
@@ -137,7 +138,7 @@ namespace Expand.Tests
 
             Assert.False(result.Success);
             string[] failed = result.Items.Where(i => !i.Success).Select(i => i.Field).ToArray();
-            Assert.Equal(new[] { "DealerAdministratorCount", "DealerPrincipalCount", "AccountsOfficerCount", "SalesCoordinatorCount", "SalePersonCount", "ElteraAgreements" }, failed);
+            Assert.Equal(new[] { "Address", "PostalAddress", "DealerAdministratorCount", "DealerPrincipalCount", "AccountsOfficerCount", "SalesCoordinatorCount", "SalePersonCount", "ElteraAgreements" }, failed);
             Assert.Equal("TDA, Some Agreements are unknown please advise", result.Items.Last().Value);
             using (ExpandSession session = db.System())
             {

@@ -54,8 +54,18 @@ namespace Expand.Data.Objects
                 view.AddProperty(Dealer.Fields.TradingName);
                 view.AddProperty(Dealer.Fields.LegalName);
                 view.AddProperty(Dealer.Fields.ABN);
-                view.AddProperty(Dealer.Fields.Address);
-                view.AddProperty(Dealer.Fields.PostalAddress);
+                // The address aliases always give their separators, so the parts are read and
+                // joined here as the Dealer getters join them.
+                view.AddProperty(Dealer.Fields.Address1);
+                view.AddProperty(Dealer.Fields.Address2);
+                view.AddProperty(Dealer.Fields.Suburb);
+                view.AddProperty(Dealer.Fields.State);
+                view.AddProperty(Dealer.Fields.PostCode);
+                view.AddProperty(Dealer.Fields.PostalAddress1);
+                view.AddProperty(Dealer.Fields.PostalAddress2);
+                view.AddProperty(Dealer.Fields.PostalSuburb);
+                view.AddProperty(Dealer.Fields.PostalState);
+                view.AddProperty(Dealer.Fields.PostalPostCode);
                 view.AddProperty(Dealer.Fields.PrimaryDealerPrincipal.Fullname);
                 view.AddProperty(Dealer.Fields.PrimaryAccountsOfficer.Fullname);
                 view.AddProperty(Dealer.Fields.PrimarySalesCoordinator.Fullname);
@@ -99,8 +109,8 @@ namespace Expand.Data.Objects
                     TradingName = (string)dealer[Dealer.Fields.TradingName],
                     LegalName = (string)dealer[Dealer.Fields.LegalName],
                     ABN = (string)dealer[Dealer.Fields.ABN],
-                    Address = (string)dealer[Dealer.Fields.Address],
-                    PostalAddress = (string)dealer[Dealer.Fields.PostalAddress],
+                    Address = JoinAddress((string)dealer[Dealer.Fields.Address1], (string)dealer[Dealer.Fields.Address2], (string)dealer[Dealer.Fields.Suburb], (string)dealer[Dealer.Fields.State], (string)dealer[Dealer.Fields.PostCode]),
+                    PostalAddress = JoinAddress((string)dealer[Dealer.Fields.PostalAddress1], (string)dealer[Dealer.Fields.PostalAddress2], (string)dealer[Dealer.Fields.PostalSuburb], (string)dealer[Dealer.Fields.PostalState], (string)dealer[Dealer.Fields.PostalPostCode]),
                     PrimaryDealerPrincipal = (string)dealer[Dealer.Fields.PrimaryDealerPrincipal.Fullname],
                     PrimaryAccountsOfficer = (string)dealer[Dealer.Fields.PrimaryAccountsOfficer.Fullname],
                     PrimarySalesCoordinator = (string)dealer[Dealer.Fields.PrimarySalesCoordinator.Fullname],
@@ -119,6 +129,22 @@ namespace Expand.Data.Objects
                     DealerReviewReason = (string)dealer[Dealer.Fields.DealerReviewReason]
                 });
             }
+        }
+
+        /// <summary>
+        /// Joins address parts as Dealer.Address does: the lines and suburb that are set with ", ",
+        /// then ", " and the state, then the postcode when it parses to a positive integer. With
+        /// every part empty the result is empty.
+        /// </summary>
+        private static string JoinAddress(string line1, string line2, string suburb, string state, string postCode)
+        {
+            string result = string.Join(", ", new[] { line1, line2, suburb }.Where(s => !string.IsNullOrEmpty(s)));
+            if (!string.IsNullOrEmpty(state))
+            {
+                result = result + ", " + state;
+            }
+            int postcode;
+            return int.TryParse(postCode, out postcode) && postcode > 0 ? result + " " + postCode : result;
         }
 
         public static DealerHealthCheckResult PerformAndUpdate(Dealer dealer)
