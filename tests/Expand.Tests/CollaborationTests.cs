@@ -160,6 +160,7 @@ namespace Expand.Tests
             {
                 Supplier supplier = new Supplier(session) { Company = Unique("AS") };
                 Dealer dealer = NewDealer(session, Unique("AD"));
+                Job job = new Job(session);
                 session.CommitChanges();
 
                 Attachment attachment = new Attachment(session) { FileLocation = "store/abc.tmp", FileExtension = ".pdf", Name = "a" };
@@ -179,6 +180,11 @@ namespace Expand.Tests
                 forDealer.SetLink(AttachmentType.Project, 1);
                 Assert.Null(forDealer.Project);
                 Assert.Equal(AttachmentType.NotSupported, new Attachment(session).LinkType);
+                Attachment forJob = new Attachment(session) { FileLocation = "store/j.tmp" };
+                forJob.SetLink(AttachmentType.Job, job.ID);
+                Assert.Equal(Path.Combine("attachments", "2", job.ID.ToString(), "j.tmp"), forJob.GetStoredRelativePath());
+                session.CommitChanges();
+                Assert.NotNull(session.FindObject<Attachment>(CriteriaOperator.Parse("ID = ? And LinkType = 7 And LinkID = ?", forDealer.ID, dealer.ID)));
             }
         }
 

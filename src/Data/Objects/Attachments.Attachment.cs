@@ -198,20 +198,17 @@ namespace Expand.Data.Objects
         }
 
         /// <summary>
-        /// Takes the first non-null ID in the order Sale, Note, Dealer, Entity, Project, Supplier,
-        /// Announcement, or -1 when nothing is linked. Job is not in the chain, so an attachment
-        /// linked only to a job gets -1.
+        /// Takes the first non-null ID in LinkType's order: Sale, Note, Announcement, Entity,
+        /// Project, Supplier, Dealer, Job, or -1 when nothing is linked.
         /// </summary>
-        [PersistentAlias("IsNull(Sale.ID, IsNull(Note.ID, IsNull(Dealer.ID, IsNull(Entity.ID, IsNull(Project.ID, IsNull(Supplier.ID, IsNull(Announcement.ID, -1)))))))")]
+        [PersistentAlias("IsNull(Sale.ID, IsNull(Note.ID, IsNull(Announcement.ID, IsNull(Entity.ID, IsNull(Project.ID, IsNull(Supplier.ID, IsNull(Dealer.ID, IsNull(Job.ID, -1))))))))")]
         public int LinkID => (int)this.EvaluateAlias(nameof(this.LinkID));
 
         /// <summary>
-        /// The alias expression is what database-side filters on LinkType use. Its order and
-        /// coverage differ from the getter below (Dealer and Job are absent, and Announcement comes
-        /// before Entity), so a filter and the in-memory value can disagree for records linked more
-        /// than once or only to a dealer or job.
+        /// The alias expression is what database-side filters on LinkType use. It takes the links
+        /// in the same order as the getter below.
         /// </summary>
-        [PersistentAlias("Iif(not IsNull(Sale),4, iif(not IsNull(Note), 30, iif(not isnull(Entity), 3, iif(not isnull(Announcement), 17, iif(not isnull(Project), 14, iif(not isnull(supplier), 10,0))))))")]
+        [PersistentAlias("Iif(not IsNull(Sale),4, iif(not IsNull(Note), 30, iif(not isnull(Announcement), 17, iif(not isnull(Entity), 3, iif(not isnull(Project), 14, iif(not isnull(supplier), 10, iif(not isnull(Dealer), 7, iif(not isnull(Job), 2, 0))))))))")]
         public AttachmentType LinkType
         {
             // In memory, the first set link wins in the order Sale, Note, Announcement, Entity,
