@@ -319,6 +319,10 @@ namespace Expand.Tests
                 Assert.True(process.IsComplete);
                 session.CommitChanges();
                 Assert.NotNull(session.FindObject<TaskProcess>(CriteriaOperator.Parse("ID = ? And IsComplete", processId)));
+                using (ExpandSession other = db.System())
+                {
+                    Assert.NotNull(other.GetObjectByKey<TaskProcess>(processId).Items.Single(i => i.Title == "two").CompletedOn);
+                }
                 first.AssignedTo = null;
                 first.IsCompleted = false;
                 Assert.Null(first.AssignedBy);

@@ -465,15 +465,15 @@ namespace Expand.Data.Objects
             get { return fCompletedBy; }
         }
 
-        [Persistent("fCompletedOn")]
+        [PersistentAlias(nameof(fCompletedOn))]
         public DateTime? CompletedOn
         {
             get { return fCompletedOn; }
         }
 
         /// <summary>
-        /// The database column is CompletedOn, converted through DateTimeZoneConverter, and
-        /// criteria should refer to it via the field name fCompletedOn.
+        /// The database column is CompletedOn, converted through DateTimeZoneConverter. The
+        /// public CompletedOn property only aliases this field, so it is read-only.
         /// </summary>
         [DevExpress.Xpo.ValueConverter(typeof(DateTimeZoneConverter))]
         [Persistent("CompletedOn")]
