@@ -430,7 +430,6 @@ namespace Expand.Tests
             using (ExpandSession session = db.Db.GetSession(userId))
             {
                 VendorServiceQualification qualification = new VendorServiceQualification(session);
-                qualification.PartnerAcknowledged = true;
                 VendorService first = new VendorService(session);
                 VendorService second = new VendorService(session);
                 qualification.VendorService = first;
@@ -440,6 +439,13 @@ namespace Expand.Tests
                 Assert.Null(first.ServiceQualification);
                 session.CommitChanges();
                 id = qualification.ID;
+            }
+
+            // Acknowledged once saved, so the update must write the stamp.
+            using (ExpandSession session = db.Db.GetSession(userId))
+            {
+                session.GetObjectByKey<VendorServiceQualification>(id).PartnerAcknowledged = true;
+                session.CommitChanges();
             }
 
             using (ExpandSession session = db.System())

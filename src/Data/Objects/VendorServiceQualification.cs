@@ -168,9 +168,7 @@ namespace Expand.Data.Objects {
 				SetPropertyValue<Boolean>("PartnerAcknowledged", ref fPartnerAcknowledged, value);
 				if(IsReady()) {
 					PartnerAcknowledgedBy = PartnerAcknowledged ? ISession.GetCurrentUser() : null;
-					// Writes the backing field directly, so no change notification is raised for
-					// PartnerAcknowledgedOn.
-					fPartnerAcknowledgedOn = PartnerAcknowledged ? (DateTime?)DateTime.Now : null;
+					SetPropertyValue<DateTime?>("PartnerAcknowledgedOn", ref fPartnerAcknowledgedOn, PartnerAcknowledged ? (DateTime?)DateTime.Now : null);
 					// The text starts with a space, unlike the other comment calls. With
 					// AddComment's own space between name and text, this entry shows a double
 					// space.
