@@ -35,6 +35,10 @@ namespace Expand.Helpers
             {
                 return ItemValue.ItemValueLinkTypeEnum.User;
             }
+            if (dataType == typeof(Supplier))
+            {
+                return ItemValue.ItemValueLinkTypeEnum.Supplier;
+            }
 
             // Any type not listed above, including null, is treated as a system-administration
             // link.

@@ -197,6 +197,7 @@ namespace Expand.Tests
             Assert.Equal(ItemValue.ItemValueLinkTypeEnum.Project, TaskHelper.GetTaskLinkType(typeof(Project)));
             Assert.Equal(ItemValue.ItemValueLinkTypeEnum.Job, TaskHelper.GetTaskLinkType(typeof(Job)));
             Assert.Equal(ItemValue.ItemValueLinkTypeEnum.User, TaskHelper.GetTaskLinkType(typeof(User)));
+            Assert.Equal(ItemValue.ItemValueLinkTypeEnum.Supplier, TaskHelper.GetTaskLinkType(typeof(Supplier)));
             Assert.Equal(ItemValue.ItemValueLinkTypeEnum.SysAdmin, TaskHelper.GetTaskLinkType(typeof(SuperUser)));
             Assert.Equal(ItemValue.ItemValueLinkTypeEnum.SysAdmin, TaskHelper.GetTaskLinkType(typeof(Note)));
             Assert.Equal(ItemValue.ItemValueLinkTypeEnum.SysAdmin, TaskHelper.GetTaskLinkType(null));
