@@ -227,7 +227,9 @@ namespace Expand.Tests
                 session.CommitChanges();
                 announcement.Filter.Add(AnnouncementFilter.DealerGroup(group));
                 Assert.Equal("<DG|" + group.ID + "|NorthWest>", announcement.FilterData);
-                announcement.ArchivedOn = DateTime.Now.AddDays(2);
+                announcement.ArchivedOn = DateTime.Now.AddDays(1);
+                Assert.False(announcement.IsArchived);
+                announcement.ArchivedOn = DateTime.Now.AddDays(-1);
                 Assert.True(announcement.IsArchived);
                 session.CommitChanges();
                 int id = announcement.ID;

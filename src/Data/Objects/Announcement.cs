@@ -135,11 +135,11 @@ namespace Expand.Data.Objects {
         }
 
         /// <summary>
-        /// The alias lets IsArchived be used in database criteria. Both forms treat a date after
-        /// today as archived and a null date as not archived.
+        /// The alias lets IsArchived be used in database criteria. Both forms treat a date of
+        /// today or earlier as archived and a null date as not archived.
         /// </summary>
-        [PersistentAlias("([ArchivedOn] > TODAY())")]
-        public bool IsArchived => ArchivedOn > DateTime.Now.Date;
+        [PersistentAlias("(DateDiffDay([ArchivedOn], TODAY()) >= 0)")]
+        public bool IsArchived => ArchivedOn?.Date <= DateTime.Now.Date;
 
         public bool IsBcc {
             get { return fIsBcc; }
