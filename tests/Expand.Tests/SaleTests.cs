@@ -389,6 +389,8 @@ namespace Expand.Tests
         [Fact]
         public void SaleFeeAmountAndPercentExcludeEachOtherAndUseEquipmentProfit()
         {
+            int feeId;
+            int saleId;
             using (ExpandSession session = db.Admin())
             {
                 Part part = new Part(session) { Code = Unique("P") };
@@ -420,6 +422,25 @@ namespace Expand.Tests
                 fee.IsEquipmentFee = false;
                 Assert.Equal(0m, fee.EquipmentAmount);
                 Assert.Same(counted.Sale, fee.Sale);
+
+                // Contract and install fees take their bases from the sale.
+                sale.InstallJob = new Job(session) { Minimum_Charge = 400m };
+                fee.IsInstallFee = true;
+                fee.IsContractFee = true;
+                fee.AppliedPercent = 0.2m;
+                Assert.Equal(80m, fee.InstallAmount);
+                session.CommitChanges();
+                feeId = fee.ID;
+                saleId = sale.ID;
+            }
+
+            db.Sql("UPDATE tblSale SET ContractRepGP = $p0 WHERE ID = $p1", 300, saleId);
+            using (ExpandSession session = db.Admin())
+            {
+                SaleFee fee = session.GetObjectByKey<SaleFee>(feeId);
+                Assert.Equal(60m, fee.ContractAmount);
+                Assert.Same(fee, session.FindObject<SaleFee>(SaleFee.Fields.ID == feeId & SaleFee.Fields.ContractAmount == 60));
+                Assert.Equal(1799m, fee.TotalGrossProfit);
             }
         }
 

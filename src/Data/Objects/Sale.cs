@@ -1160,6 +1160,25 @@ namespace Expand.Data.Objects
         public decimal TotalMaterialsSellPrice => Materials.Sum(m => m.TotalSellPrice);
 
         [Format("c2")]
+        [PersistentAlias(nameof(ftotalContractRepGrossProfit))]
+        public decimal TotalContractRepGrossProfit => ftotalContractRepGrossProfit;
+
+        /// <summary>
+        /// The install job's total sell price, or 0 without an install job.
+        /// </summary>
+        [Format("c2")]
+        [PersistentAlias("IsNull(InstallJob.TotalSellPrice, ToDecimal(0))")]
+        public decimal TotalInstallRevenue => InstallJob?.TotalSellPrice ?? 0;
+
+        /// <summary>
+        /// The base for a sale's fees: retained earnings, materials gross profit and contract rep
+        /// gross profit.
+        /// </summary>
+        [Format("c2")]
+        [PersistentAlias("TotalRetainedEarnings + TotalMaterialsGrossProfit + TotalContractRepGrossProfit")]
+        public decimal TotalGrossProfitBeforeFee => TotalRetainedEarnings + TotalMaterialsGrossProfit + TotalContractRepGrossProfit;
+
+        [Format("c2")]
         public decimal EstimatedSalePriceOnceOff
         {
             get => fEstimatedSalePriceOnceOff;

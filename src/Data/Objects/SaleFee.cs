@@ -255,7 +255,7 @@ namespace Expand.Data.Objects
 		#region ContractGrossProfit
 
 		[PersistentAlias("Sale.TotalContractRepGrossProfit")]
-		public decimal ContractGrossProfit => 0;
+		public decimal ContractGrossProfit => Sale?.TotalContractRepGrossProfit ?? 0;
 
 		#endregion
 
@@ -312,14 +312,14 @@ namespace Expand.Data.Objects
 		#region InstallRevenue
 
 		[PersistentAlias("Sale.TotalInstallRevenue")]
-		public decimal InstallRevenue => 0;
+		public decimal InstallRevenue => Sale?.TotalInstallRevenue ?? 0;
 
 		#endregion
 
 		#region TotalGrossProfit
 
 		[PersistentAlias("Sale.TotalGrossProfitBeforeFee")]
-		public decimal TotalGrossProfit => 0;
+		public decimal TotalGrossProfit => Sale?.TotalGrossProfitBeforeFee ?? 0;
 
 		#endregion
 
@@ -337,8 +337,7 @@ namespace Expand.Data.Objects
 		{
 			get
 			{
-				// The in-memory TotalGrossProfit is 0, so this returns 0 outside queries. The
-				// alias has no zero guard and divides directly.
+				// The alias has no zero guard and divides directly.
 				if (TotalAmount > 0 && TotalGrossProfit > 0)
 					return TotalAmount / TotalGrossProfit;
 
