@@ -206,49 +206,62 @@ namespace Expand.Tests
         [Fact]
         public void ReminderColumnsReadANoteThroughAView()
         {
-            string text = Unique("Call back");
-            DateTime due = DateTime.Now.AddDays(-5);
-            int noteId;
-            int userId;
-            using (ExpandSession session = db.System())
+            string originalTz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Australia/Brisbane");
+            TimeZoneInfo.ClearCachedData();
+            try
             {
-                User created = new User(session) { Username = Unique("rem"), Fullname = "Rita Reminder", Initials = "RR" };
-                created.Dealer = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
-                session.CommitChanges();
-                userId = created.ID;
-            }
-            // A note's author is the user of the session that creates it.
-            using (ExpandSession session = db.Db.GetSession(userId))
-            {
-                User user = session.GetObjectByKey<User>(userId);
-                Note note = new Note(session) { Notes = text, ReminderAction = "Call", ReminderDue = due };
-                note.ReminderFor = user;
-                note.User = user;
-                session.CommitChanges();
-                noteId = note.ID;
-            }
-            using (ExpandSession session = db.System())
-            {
-                XPView view = new XPView(session, typeof(Note), "", Note.Fields.ID == noteId);
-                foreach (OperandProperty column in ReminderHelper.GetViewProperties())
+                string text = Unique("Call back");
+                // Due 15:00 UTC three days ago: the stored time moved on by a day less a minute is on
+                // the day before yesterday (UTC), while in Brisbane time it is already yesterday.
+                DateTime due = DateTime.UtcNow.Date.AddDays(-3).AddHours(15).ToLocalTime();
+                int noteId;
+                int userId;
+                using (ExpandSession session = db.System())
                 {
-                    view.Properties.Add(column.ToViewProperty());
+                    User created = new User(session) { Username = Unique("rem"), Fullname = "Rita Reminder", Initials = "RR" };
+                    created.Dealer = session.FindObject<Dealer>(Dealer.Fields.Code == "OFFICE");
+                    session.CommitChanges();
+                    userId = created.ID;
                 }
-                Assert.Equal(1, view.Count);
-                ViewRecord row = view[0];
-                Assert.Equal(noteId, row[Note.Fields.ID]);
-                Assert.Equal(text, row["Notes"]);
-                Assert.Equal("User: RR", row[Note.Fields.NoteTitle]);
-                Assert.Equal(userId, row[Note.Fields.LinkID]);
-                Assert.Equal(6, row[Note.Fields.LinkType]);
-                Assert.Equal("Rita Reminder", row[Note.Fields.NoteBy.Fullname]);
-                Assert.Equal("Rita Reminder", row[Note.Fields.ReminderFor.Fullname]);
-                Assert.Equal(userId, row[Note.Fields.ReminderFor.ID]);
-                Assert.Equal(userId, row[Note.Fields.User.ID]);
-                Assert.Null(row[Note.Fields.Sale.ID]);
-                Assert.Equal("Call", row[Note.Fields.ReminderAction]);
-                Assert.Equal(due.ToString("yyyy-MM-dd HH:mm:ss"), ((DateTime)row[Note.Fields.ReminderDue]).ToString("yyyy-MM-dd HH:mm:ss"));
-                Assert.InRange(Convert.ToInt32(row[Note.Fields.OverdueDays]), 4, 5);
+                // A note's author is the user of the session that creates it.
+                using (ExpandSession session = db.Db.GetSession(userId))
+                {
+                    User user = session.GetObjectByKey<User>(userId);
+                    Note note = new Note(session) { Notes = text, ReminderAction = "Call", ReminderDue = due };
+                    note.ReminderFor = user;
+                    note.User = user;
+                    session.CommitChanges();
+                    noteId = note.ID;
+                }
+                using (ExpandSession session = db.System())
+                {
+                    XPView view = new XPView(session, typeof(Note), "", Note.Fields.ID == noteId);
+                    foreach (OperandProperty column in ReminderHelper.GetViewProperties())
+                    {
+                        view.Properties.Add(column.ToViewProperty());
+                    }
+                    Assert.Equal(1, view.Count);
+                    ViewRecord row = view[0];
+                    Assert.Equal(noteId, row[Note.Fields.ID]);
+                    Assert.Equal(text, row["Notes"]);
+                    Assert.Equal("User: RR", row[Note.Fields.NoteTitle]);
+                    Assert.Equal(userId, row[Note.Fields.LinkID]);
+                    Assert.Equal(6, row[Note.Fields.LinkType]);
+                    Assert.Equal("Rita Reminder", row[Note.Fields.NoteBy.Fullname]);
+                    Assert.Equal("Rita Reminder", row[Note.Fields.ReminderFor.Fullname]);
+                    Assert.Equal(userId, row[Note.Fields.ReminderFor.ID]);
+                    Assert.Equal(userId, row[Note.Fields.User.ID]);
+                    Assert.Null(row[Note.Fields.Sale.ID]);
+                    Assert.Equal("Call", row[Note.Fields.ReminderAction]);
+                    Assert.Equal(due.ToString("yyyy-MM-dd HH:mm:ss"), ((DateTime)row[Note.Fields.ReminderDue]).ToString("yyyy-MM-dd HH:mm:ss"));
+                    Assert.Equal(2, Convert.ToInt32(row[Note.Fields.OverdueDays]));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", originalTz);
+                TimeZoneInfo.ClearCachedData();
             }
         }
     }

@@ -18,6 +18,9 @@ namespace DevExpress.Data.Filtering.Helpers
         /// <summary>The value of one member (no dots: property or field, any visibility) of target. Throws when there is no such member.</summary>
         object GetMemberValue(object target, string memberName);
 
+        /// <summary>Converts value to the form the database holds for member memberName of target: through the member's value converter, if it has one.</summary>
+        object ToStoredValue(object target, string memberName, object value);
+
         /// <summary>For a persistent object, its key value; any other value is returned as it is.</summary>
         object GetKeyValue(object value);
 
@@ -27,7 +30,9 @@ namespace DevExpress.Data.Filtering.Helpers
 
     /// <summary>
     /// Evaluates criteria against objects in memory. Paths propagate null; strings compare case-insensitively;
-    /// numbers (and enums) compare across types; persistent objects compare by key.
+    /// numbers (and enums) compare across types; persistent objects compare by key. As in the database, formulas
+    /// and criteria work on the stored value of a member with a value converter (a constant compared with it is
+    /// converted the same way); an expression that is only a member path gives the member's own value.
     /// </summary>
     public static class CriteriaEvaluator
     {
@@ -39,6 +44,8 @@ namespace DevExpress.Data.Filtering.Helpers
         {
             if (expression is null)
                 return null;
+            if (expression is OperandProperty property)
+                return new Evaluation(null).ReadPath(property.PropertyName, new Scope(target, null), true, out _);
             return new Evaluation(null).Eval(expression, new Scope(target, null));
         }
 
@@ -185,7 +192,7 @@ namespace DevExpress.Data.Filtering.Helpers
                     case OperandValue value:
                         return value.Value;
                     case OperandProperty property:
-                        return ReadPath(property.PropertyName, scope);
+                        return ReadPath(property.PropertyName, scope, false, out _);
                     case BinaryOperator binary:
                         return EvalBinary(binary, scope);
                     case UnaryOperator unary:
@@ -196,7 +203,7 @@ namespace DevExpress.Data.Filtering.Helpers
                         var left = Eval(inOperator.LeftOperand, scope);
                         if (left is null)
                             return null;
-                        return inOperator.Operands.Any(o => AreEqual(left, Eval(o, scope)));
+                        return inOperator.Operands.Any(o => AreEqual(left, EvalCompared(o, inOperator.LeftOperand, scope)));
                     case FunctionOperator function:
                         return EvalFunction(function, scope);
                     case ContainsOperator contains:
@@ -231,9 +238,14 @@ namespace DevExpress.Data.Filtering.Helpers
                 return condition is null || Eval(condition, scope) is bool b && b;
             }
 
-            /// <summary>Walks a path; "^." moves to the enclosing object, "This" is the object itself, aliases are expanded.</summary>
-            private object ReadPath(string path, Scope scope)
+            /// <summary>
+            /// Walks a path; "^." moves to the enclosing object, "This" is the object itself, aliases are expanded.
+            /// A member with a value converter gives its stored value unless own is set; toStored converts a value
+            /// as the path's last member is stored.
+            /// </summary>
+            public object ReadPath(string path, Scope scope, bool own, out Func<object, object> toStored)
             {
+                toStored = value => value;
                 while (path.StartsWith("^.", StringComparison.Ordinal))
                 {
                     scope = scope.Parent ?? throw new InvalidOperationException("'^.' used outside a collection condition or join.");
@@ -249,9 +261,28 @@ namespace DevExpress.Data.Filtering.Helpers
                     var alias = DataAccess.GetAlias(current, segment);
                     if (alias is OperandProperty target && string.Equals(target.PropertyName, segment, StringComparison.OrdinalIgnoreCase))
                         alias = null;
-                    current = alias is not null ? Eval(alias, new Scope(current, null)) : DataAccess.GetMemberValue(current, segment);
+                    if (alias is OperandProperty aliased)
+                    {
+                        current = ReadPath(aliased.PropertyName, new Scope(current, null), own, out toStored);
+                        continue;
+                    }
+                    var owner = current;
+                    toStored = alias is not null ? value => value : value => DataAccess.ToStoredValue(owner, segment, value);
+                    current = alias is not null ? Eval(alias, new Scope(owner, null)) : DataAccess.GetMemberValue(owner, segment);
+                    current = own ? current : toStored(current);
                 }
                 return current;
+            }
+
+            /// <summary>An operand compared with other: a constant compared with a member path is converted as that member is stored.</summary>
+            private object EvalCompared(CriteriaOperator operand, CriteriaOperator other, Scope scope)
+            {
+                if (operand is OperandValue value && other is OperandProperty property)
+                {
+                    ReadPath(property.PropertyName, scope, false, out var toStored);
+                    return toStored(value.Value);
+                }
+                return Eval(operand, scope);
             }
 
             private IEnumerable ReadCollection(OperandProperty property, Scope scope)
@@ -297,8 +328,8 @@ namespace DevExpress.Data.Filtering.Helpers
 
             private object EvalBinary(BinaryOperator binary, Scope scope)
             {
-                var left = Eval(binary.LeftOperand, scope);
-                var right = Eval(binary.RightOperand, scope);
+                var left = EvalCompared(binary.LeftOperand, binary.RightOperand, scope);
+                var right = EvalCompared(binary.RightOperand, binary.LeftOperand, scope);
                 switch (binary.OperatorType)
                 {
                     case BinaryOperatorType.Equal:

@@ -39,6 +39,12 @@ namespace DevExpress.Data.Filtering.Helpers
             return ReadMember(member, target);
         }
 
+        /// <summary>Plain objects have no value converters, so the value is stored as it is.</summary>
+        public object ToStoredValue(object target, string memberName, object value)
+        {
+            return value;
+        }
+
         public object GetKeyValue(object value)
         {
             if (value is null || value is string || value.GetType().IsPrimitive || value is decimal || value is DateTime || value is Guid || value is Enum)

@@ -51,6 +51,13 @@ namespace DevExpress.Xpo
             return member != null ? member.GetValue(obj) : fallback.GetMemberValue(target, memberName);
         }
 
+        public object ToStoredValue(object target, string memberName, object value)
+        {
+            PersistentBase obj = target as PersistentBase;
+            XPMemberInfo member = obj?.ClassInfo.FindMember(memberName);
+            return value != null && member?.Converter != null ? member.Converter.ConvertToStorageType(value) : value;
+        }
+
         public object GetKeyValue(object value)
         {
             PersistentBase obj = value as PersistentBase;
