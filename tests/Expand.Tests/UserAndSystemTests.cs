@@ -294,11 +294,17 @@ namespace Expand.Tests
         }
 
         // Job 34: a forced daily or weekly run builds its sections from the user's settings; nothing
-        // is sent, so no sent date is stamped.
+        // is sent, so no sent date is stamped. The report lists the user's notes since the last
+        // report, HTML-encoded, under the selected heading only.
         [Fact]
         public void ActivityReportRunsFromTheUsersSettingsWithoutStamping()
         {
             int id = NewUser("report");
+            using (ExpandSession session = db.Db.GetSession(id))
+            {
+                new Note(session) { Notes = "Fish & chips" };
+                session.CommitChanges();
+            }
             using (ExpandSession session = db.System())
             {
                 User user = session.GetObjectByKey<User>(id);
@@ -307,7 +313,12 @@ namespace Expand.Tests
                 user.SendUserActivityReport(1, new UserActivityReportArgs { IncludeNotesCreated = true });
                 Assert.Null(user.LastUserActivityDailyReportSentOn);
                 Assert.Null(user.LastUserActivityWeeklyReportSentOn);
-                Assert.Equal(string.Empty, user.GetUserActivityReportHtml(new UserActivityReportArgs { IncludeSalesSold = true }));
+                string html = user.GetUserActivityReportHtml(new UserActivityReportArgs { IncludeNotesCreated = true });
+                Assert.Contains("<h3>Notes Created</h3>", html);
+                Assert.Contains("<td>Fish &amp; chips</td>", html);
+                Assert.DoesNotContain("Sales", html);
+                user.LastUserActivityDailyReportSentOn = DateTime.Now.AddMinutes(1);
+                Assert.DoesNotContain("chips", user.GetUserActivityReportHtml(new UserActivityReportArgs { IncludeNotesCreated = true }));
             }
         }
 

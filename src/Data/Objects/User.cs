@@ -961,10 +961,55 @@ namespace Expand.Data.Objects {
         }
 
         /// <summary>
-        /// Returns the HTML for the selected report sections.
+        /// Returns the HTML for the selected report sections, each a heading and a table of this
+        /// user's own records. All but the monthly sales and the open reminders cover the time since
+        /// the later of the last daily and weekly report, or the last 24 hours when neither was sent.
         /// </summary>
         public string GetUserActivityReportHtml(UserActivityReportArgs args) {
             var sb = new System.Text.StringBuilder();
+            var since = new[] { LastUserActivityDailyReportSentOn, LastUserActivityWeeklyReportSentOn }.Max() ?? DateTime.Now.AddHours(-24);
+            var monthStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            // Writes a heading and a table with a header row; every text is HTML-encoded.
+            Action<string, string[], IEnumerable<object[]>> section = (title, columns, rows) => {
+                Func<object, string> enc = (val) => System.Net.WebUtility.HtmlEncode(Convert.ToString(val));
+                sb.Append("<h3>" + enc(title) + "</h3><table><tr>" + string.Concat(columns.Select(c => "<th>" + enc(c) + "</th>")) + "</tr>");
+                foreach (var row in rows) {
+                    sb.Append("<tr>" + string.Concat(row.Select(v => "<td>" + enc(v) + "</td>")) + "</tr>");
+                }
+                sb.Append("</table>");
+            };
+            var noteColumns = new[] { "Created", "Regarding", "Note", "Reminder For", "Reminder Due", "Action" };
+            Func<CriteriaOperator, IEnumerable<object[]>> noteRows = (criteria) => new XPCollection<Note>(Session, criteria).Select(n => new object[] { n.CreatedOn, n.NoteTitle, n.Notes, n.ReminderFor?.Fullname, n.ReminderDue, n.ReminderAction });
+            var saleColumns = new[] { "Sale", "Client", "Status", "Created", "Sale Date" };
+            Func<IEnumerable<Sale>, IEnumerable<object[]>> saleRows = (sales) => sales.Select(s => new object[] { s.ID, s.ClientTradingName, s.Status?.Title, s.CreatedOn, s.SaleDate });
+            var notesCreated = Note.Fields.CreatedBy.ID == ID & Note.Fields.CreatedOn >= since;
+            var remindersSet = notesCreated & Note.Fields.ReminderFor.IsNull().Not();
+            var remindersDone = Note.Fields.ReminderDoneBy.ID == ID & Note.Fields.ReminderDoneOn >= since;
+            var soldBy = Sale.Fields.PrimaryDealerAssignment.SalePerson.ID == ID;
+            if (args.IncludeNotesCreated) {
+                section("Notes Created", noteColumns, noteRows(notesCreated));
+            }
+            if (args.IncludeNotesReminderDue) {
+                section("Reminders Due", noteColumns, noteRows(GetReminderCriteria(DateTime.Today, ID)));
+            }
+            if (args.IncludeNotesReminderSet) {
+                section("Reminders Set For Others", noteColumns, noteRows(remindersSet & Note.Fields.ReminderFor.ID != ID));
+            }
+            if (args.IncludeNotesStatistics) {
+                section("Note Statistics", new[] { "Notes Created", "Reminders Set", "Reminders Done" }, new[] { new object[] { new XPCollection<Note>(Session, notesCreated).Count, new XPCollection<Note>(Session, remindersSet).Count, new XPCollection<Note>(Session, remindersDone).Count } });
+            }
+            if (args.IncludeSalesCreated) {
+                section("Sales Created", saleColumns, saleRows(new XPCollection<Sale>(Session, Sale.Fields.CreatedBy.ID == ID & Sale.Fields.CreatedOn >= since)));
+            }
+            if (args.IncludeSalesSold) {
+                section("Sales Sold", saleColumns, saleRows(new XPCollection<Sale>(Session, soldBy & Sale.Fields.SoldDate >= since)));
+            }
+            if (args.IncludeSalesSoldMonthly) {
+                section("Sales Sold This Month", saleColumns, saleRows(new XPCollection<Sale>(Session, soldBy & Sale.Fields.SoldDate >= monthStart & Sale.Fields.SoldDate < monthStart.AddMonths(1))));
+            }
+            if (args.IncludeSalesWatched) {
+                section("Sales Watched", saleColumns, saleRows(GetUserSalesWatching(UserActivity.Fields.CreatedOn >= since).Result.Cast<ViewRecord>().Select(r => Session.GetObjectByKey<Sale>(r[UserActivity.Fields.Sale.ID]))));
+            }
             return sb.ToString();
         }
 
