@@ -25,7 +25,7 @@ namespace Expand.Data
         {
             // Changes raised by the parent are pushed down into each child collection whose
             // criteria the changed object fits.
-            if (sender == fParentCollection && Count > 0)
+            if (sender == fParentCollection)
             {
                 foreach (XPCollection<ChildType> Collection in this)
                 {
