@@ -235,11 +235,11 @@ namespace Expand.Data.Db
                     SetError("An Error Occurred", ex);
                     return null;
                 }
-                break;
+                return Session;
             }
 
             // The counter only exceeds 3 when the fourth attempt also failed and the loop ran out.
-            // A successful attempt leaves through break with the counter at 4 or less.
+            // A successful attempt returns the session from inside the loop.
             if (lOuterLoop > 3)
                 return null;
             return Session;
