@@ -82,9 +82,10 @@ namespace Expand.Data
 
         public Setting GetSetting()
         {
-            // -1 means not yet looked up. The first query result is then kept for all sessions,
-            // since the field is static on ExpandSession.
-            if(ExpandSession.SettingId== -1)
+            // -1 means not yet looked up, and 0 that no setting was visible, so the lookup runs
+            // again. The first setting found is then kept for all sessions, since the field is
+            // static on ExpandSession.
+            if(ExpandSession.SettingId <= 0)
                     ExpandSession.SettingId = Query<Setting>().Select(s => s.ID).FirstOrDefault();
 
             // When no setting is visible, FirstOrDefault stores 0 and this lookup uses key 0.

@@ -120,8 +120,8 @@ namespace Expand.Data
         {
             // The setting ID is cached in a static after the first lookup. It is read through
             // Query, so the current user's security criteria apply the first time. If no row is
-            // found, 0 is cached and reused.
-            if (SettingId == -1)
+            // found, 0 is stored and the lookup runs again on the next call.
+            if (SettingId <= 0)
             {
                 SettingId = this.Query<Setting>().Select(s => s.ID).FirstOrDefault();
             }
