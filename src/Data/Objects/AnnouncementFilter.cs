@@ -41,7 +41,7 @@ namespace Expand.Data.Objects {
         /// the ';' list separator still parse. The Type value is not stripped.
         /// </summary>
         public string FilterData {
-            get { return string.Format("<{0}|{1}|{2}>", Type, ID, DisplayName.Replace("<", "").Replace(">", "").Replace("|", "").Replace(";", "")); }
+            get { return string.Format("<{0}|{1}|{2}>", Type, ID, (DisplayName ?? "").Replace("<", "").Replace(">", "").Replace("|", "").Replace(";", "")); }
         }
 
         public static AnnouncementFilter User(User lUser) {
