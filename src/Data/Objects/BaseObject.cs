@@ -98,8 +98,10 @@ namespace Expand.Data.Objects
         {
             AuditItemCollection AuditItems = new AuditItemCollection();
             // Audit rows match either by class name plus integer ID, or by GUID. Records whose ID
-            // is not an int can still be found through their GUID.
-            using (XPView xPView = new XPView(Session, typeof(Audit), "", Audit.Fields.AuditEvent == "record change" & ((Audit.Fields.LinkTable == obj.ClassInfo.ClassType.Name & Audit.Fields.LinkID == obj.GetID()) | (Audit.Fields.LinkGuid == obj.GUID))))
+            // is not an int are found only through their GUID.
+            int id = obj.GetID();
+            CriteriaOperator linkCriteria = id == int.MinValue ? (CriteriaOperator)(Audit.Fields.LinkGuid == obj.GUID) : ((Audit.Fields.LinkTable == obj.ClassInfo.ClassType.Name & Audit.Fields.LinkID == id) | (Audit.Fields.LinkGuid == obj.GUID));
+            using (XPView xPView = new XPView(Session, typeof(Audit), "", Audit.Fields.AuditEvent == "record change" & linkCriteria))
             {
                 xPView.Properties.Add(new ViewProperty(Audit.Fields.Value.PropertyName, SortDirection.None, Audit.Fields.Value, false, true));
                 xPView.Properties.Add(new ViewProperty(Audit.Fields.CreatedOn.PropertyName, SortDirection.None, Audit.Fields.CreatedOn, false, true));
