@@ -119,9 +119,9 @@ namespace Expand.Data.Objects
             public const string VendorServiceFieldName = "VendorService";
 
             /// <summary>
-            /// IsUpgraded does not match any property in CallPlan.
+            /// IsUpgraded refers to the IsMigrated property in CallPlan.
             /// </summary>
-            public const string IsUpgradedFieldName = "IsUpgraded";
+            public const string IsUpgradedFieldName = "IsMigrated";
 
             public const string SaleFieldName = "Sale";
 
