@@ -295,10 +295,11 @@ namespace Expand.Data.Objects
                             decimal output;
                             if (decimal.TryParse(item, out output))
                             {
-                                // Each value gets n2 format in the current culture, so 1.1 becomes
-                                // "1.10" and 1234 becomes "1,234.00"; group separators can then
-                                // stop the value parsing back when it is next loaded.
-                                allowableString += string.Format("{0:n2}; ", output);
+                                // Each value gets at least two decimals, with no rounding, in the
+                                // current culture, so 1.1 becomes "1.10" and 1234 becomes
+                                // "1,234.00"; group separators can then stop the value parsing
+                                // back when it is next loaded.
+                                allowableString += string.Format("{0:#,0.00##########################}; ", output);
                             }
                         }
                         // TrimEnd removes every trailing ';' and space, so the last "; " separator
