@@ -191,8 +191,8 @@ namespace Expand.Data.Objects
 
         /// <summary>
         /// Same parsing and write-back rules as DealerBand.MultipliersAllowable: values are split
-        /// on ';', non-numeric pieces are dropped, and the stored text is rewritten in n2 format on
-        /// every change.
+        /// on ';', non-numeric pieces are dropped, and the stored text is rewritten with at least two
+        /// decimals on every change.
         /// </summary>
         BindingList<string> fMultipliersAllowable;
         public BindingList<string> MultipliersAllowable
@@ -226,9 +226,10 @@ namespace Expand.Data.Objects
                             decimal output;
                             if (decimal.TryParse(item, out output))
                             {
-                                // The n2 format depends on culture, so a comma decimal culture
-                                // writes "0,90", which can fail to parse under another culture.
-                                allowableString += string.Format("{0:n2}; ", output);
+                                // Each value gets at least two decimals, with no rounding, in the
+                                // current culture, so a comma decimal culture writes "0,90", which
+                                // can fail to parse under another culture.
+                                allowableString += string.Format("{0:#,0.00##########################}; ", output);
                             }
                         }
                         // TrimEnd strips all trailing ';' and space characters, so the last
