@@ -26,10 +26,8 @@ namespace Expand.Data.Objects {
                     return;
                 }
 
-                fEffectiveFrom = value;
-                // EffectiveFrom is stored through SetDelayedPropertyValue rather than
-                // SetPropertyValue, so it is handled as a delayed property.
-                SetDelayedPropertyValue("EffectiveFrom", this);
+                // EffectiveFrom is stored through SetPropertyValue, as a plain (non-delayed) property.
+                SetPropertyValue(nameof(EffectiveFrom), ref fEffectiveFrom, value);
             }
         }
 
