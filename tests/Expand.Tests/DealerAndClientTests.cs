@@ -159,7 +159,7 @@ namespace Expand.Tests
                 id = HealthyDealer(session, Unique("HCD"));
             }
 
-            // The XPView path counts the user; the in-memory path also needs AllowLogin.
+            // Both the XPView path and the in-memory path count only users allowed to log in.
             using (ExpandSession session = db.System())
             {
                 Dealer dealer = session.GetObjectByKey<Dealer>(id);
@@ -168,7 +168,7 @@ namespace Expand.Tests
                 session.CommitChanges();
             }
 
-            Assert.True(DealerHealthCheck.Perform(id).Success);
+            Assert.False(DealerHealthCheck.Perform(id).Success);
             DealerHealthCheckResult result;
             using (ExpandSession session = db.System())
             {
