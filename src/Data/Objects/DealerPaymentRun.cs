@@ -30,6 +30,14 @@ namespace Expand.Data.Objects
             UpdateRunCode();
         }
 
+        protected override void OnSaved()
+        {
+            base.OnSaved();
+            // The ID is assigned on the first save, so the label of an unprocessed run is rebuilt here.
+            if (DateProcessed == null)
+                UpdateRunCode();
+        }
+
         public bool IsProcessed { get => fIsProcessed; set => SetPropertyValue(nameof(IsProcessed), ref fIsProcessed, value); }
 
         [Size(50)]
