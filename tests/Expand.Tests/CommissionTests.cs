@@ -544,6 +544,10 @@ namespace Expand.Tests
                 string prefix = firstReference.Substring(0, firstReference.IndexOf('-') + 1);
                 int count = int.Parse(firstReference.Substring(prefix.Length));
                 Assert.Equal(prefix + (count + 1), new DealerRCTI(session).ReferenceNumber);
+                Assert.Equal(prefix + (count + 2), new DealerRCTI(session).ReferenceNumber);
+                DealerPaymentRun open = new DealerPaymentRun(session);
+                session.CommitChanges();
+                Assert.Equal(open.ID + " - not processed", open.RunCode);
             }
         }
     }

@@ -73,6 +73,8 @@ namespace Expand.Data.Objects {
                 // ones (the true argument); two sessions creating invoices at once can read the
                 // same count and produce the same reference.
                 count = this.ISession.GetObjectCount<DealerRCTI>(new FunctionOperator(FunctionOperatorType.StartsWith, DealerRCTI.Fields.ReferenceNumber, new OperandValue("RCTI" + yearMonth)), true, false) + 1;
+                // Also counts unsaved invoices with this prefix already created in the same unit of work.
+                count += this.Session.GetObjectsToSave().OfType<DealerRCTI>().Count(r => r != this && this.Session.IsNewObject(r) && r.ReferenceNumber != null && r.ReferenceNumber.StartsWith("RCTI" + yearMonth, StringComparison.Ordinal));
             }
             this.ReferenceNumber = "RCTI" + yearMonth + "-" + count.ToString();
     }
