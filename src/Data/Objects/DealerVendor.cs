@@ -139,8 +139,8 @@ using System.ComponentModel.DataAnnotations.Schema;
                 this.SetPropertyValue("IsCertified", ref this.fIsCertified, value);
 
                 // IsReady guards against cascading while the object is being loaded; only a real
-                // edit to certified sets the level to Basic, overwriting any higher level.
-                if (this.IsReady() && this.IsCertified) {
+                // edit to certified raises a level below Basic to Basic, keeping any higher level.
+                if (this.IsReady() && this.IsCertified && this.ExperienceLevel < VendorExperienceLevelEnum.Basic) {
                     // Setting the level here cannot loop back, since only None triggers the
                     // reverse clearing of IsCertified.
                     this.ExperienceLevel = VendorExperienceLevelEnum.Basic;
