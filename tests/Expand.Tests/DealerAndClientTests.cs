@@ -438,6 +438,8 @@ namespace Expand.Tests
                 client.OverrideNoSPAM = true;
                 Assert.Equal("0712345678", client.Contact1Phone);
                 Assert.Equal("Ann de Vries", client.Contact1FullName);
+                client.Contact1FullName = "Bea";
+                Assert.Equal("Bea ", client.Contact1FullName);
             }
         }
 

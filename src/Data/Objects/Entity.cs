@@ -36,14 +36,13 @@ namespace Expand.Data.Objects
         public override void AfterConstruction()
         {
             base.AfterConstruction();
-            // The dealer lookup is guarded by a null check on ISession. However, the account
-            // status line after it uses ISession without that guard.
+            // The dealer lookup and the account status are both guarded by a null check on
+            // ISession.
             if (ISession != null)
             {
                 Dealer = ISession.GetObjectByKey<Dealer>(ISession.User.DealerId);
+                AccountStatus = ISession.GetDefault<EntityAccountStatus>();
             }
-
-            AccountStatus = ISession.GetDefault<EntityAccountStatus>();
         }
 
         public override AttachmentType GetAttachmentType()
@@ -849,17 +848,21 @@ namespace Expand.Data.Objects
             // The value is split on single spaces. The first word becomes the first name and all
             // remaining words form the last name. For example, "Ann de Vries" gives first name
             // "Ann" and last name "de Vries". Two consecutive spaces produce an empty word, which
-            // adds an extra space to the last name. A single word sets only the first name and
-            // leaves the previous last name unchanged.
+            // adds an extra space to the last name. A single word sets the first name and
+            // clears the last name.
             set
             {
                 var Index = 0;
-                var aValue = value.Split(' ');
+                var aValue = (value ?? string.Empty).Split(' ');
                 foreach (var s in aValue)
                 {
                     if (Index == 0)
                     {
                         Contact1FirstName = s;
+                        if (aValue.Length == 1)
+                        {
+                            Contact1LastName = null;
+                        }
                     }
                     else if (Index == 1)
                     {
@@ -1032,12 +1035,16 @@ namespace Expand.Data.Objects
             set
             {
                 var Index = 0;
-                var aValue = value.Split(' ');
+                var aValue = (value ?? string.Empty).Split(' ');
                 foreach (var s in aValue)
                 {
                     if (Index == 0)
                     {
                         Contact2FirstName = s;
+                        if (aValue.Length == 1)
+                        {
+                            Contact2LastName = null;
+                        }
                     }
                     else if (Index == 1)
                     {
@@ -1208,12 +1215,16 @@ namespace Expand.Data.Objects
             set
             {
                 var Index = 0;
-                var aValue = value.Split(' ');
+                var aValue = (value ?? string.Empty).Split(' ');
                 foreach (var s in aValue)
                 {
                     if (Index == 0)
                     {
                         Contact3FirstName = s;
+                        if (aValue.Length == 1)
+                        {
+                            Contact3LastName = null;
+                        }
                     }
                     else if (Index == 1)
                     {
