@@ -136,7 +136,7 @@ namespace Expand.Tests
         [Fact]
         public void LineMathsAndTransactionTypeCodes()
         {
-            int expenseId;
+            int expenseId, codedId;
             using (ExpandSession session = db.System())
             {
                 Material material = new Material(session) { Quantity = 3m, UnitCostPrice = 80m, UnitSellPrice = 100m, IsTaxable = true, TaxRate = 0.1m };
@@ -162,8 +162,10 @@ namespace Expand.Tests
                 Assert.Equal("J", expense.TransactionType);
                 expense.Sale = new Sale(session);
                 Assert.Equal("K", expense.TransactionType);
+                Expense coded = new Expense(session) { Job = new Job(session), TransactionType = "Z" };
                 session.CommitChanges();
                 expenseId = expense.ID;
+                codedId = coded.ID;
             }
 
             using (ExpandSession session = db.System())
@@ -171,6 +173,7 @@ namespace Expand.Tests
                 // A sale expense keeps its code when read back, and loses it with the sale.
                 Expense expense = session.GetObjectByKey<Expense>(expenseId);
                 Assert.Equal("K", expense.TransactionType);
+                Assert.Equal("Z", session.GetObjectByKey<Expense>(codedId).TransactionType);
                 expense.Sale = null;
                 Assert.Equal("J", expense.TransactionType);
                 expense.Job = new Job(session);

@@ -49,11 +49,12 @@ namespace Expand.Data.Objects
                 return fJob;
             }
             // Re-deriving the code here lets a stored code follow the current Sale link. The code
-            // is re-derived even while the object is loading.
+            // is not re-derived while the object is loading.
             set
             {
                 SetPropertyValue("Job", ref fJob, value);
-                SetTransactionType();
+                if (!IsLoading)
+                    SetTransactionType();
             }
         }
 
