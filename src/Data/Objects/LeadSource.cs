@@ -124,10 +124,10 @@ namespace Expand.Data.Objects
             }
             set
             {
-                // Refuses to make a node its own parent; longer cycles through other nodes are not
-                // checked here.
-                if (value == this)
-                    return;
+                // Refuses to make a node its own parent or the child of one of its descendants.
+                for (LeadSource loNode = value; loNode != null; loNode = loNode.Parent)
+                    if (loNode == this)
+                        return;
                 SetPropertyValue("Parent", ref fParent, value);
                 // DisplayName is computed from the parent chain, so any parent change must raise
                 // its change notice for bound views.
