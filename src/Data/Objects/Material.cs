@@ -873,13 +873,12 @@ namespace Expand.Data.Objects
                     info.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 }
             }
-            // The non-short-circuit | binds looser than &&, so the sum test applies only to the
-            // Quantity check; QuantityOrdered and QuantityStock always get this error, replacing
-            // any earlier message. For negative quantities the sum test fires on almost any
-            // allocation.
+            // The non-short-circuit | binds tighter than &&, so the sum test applies to all three
+            // fields and its error replaces any earlier message. For negative quantities the sum
+            // must not fall below Quantity.
             if (Fields.QuantityOrdered.Is(propertyName) |
                 Fields.QuantityStock.Is(propertyName) |
-                Fields.Quantity.Is(propertyName) && (QuantityOrdered + QuantityStock) > Quantity)
+                Fields.Quantity.Is(propertyName) && ((Quantity >= decimal.Zero && (QuantityOrdered + QuantityStock) > Quantity) || (Quantity < decimal.Zero && (QuantityOrdered + QuantityStock) < Quantity)))
             {
                 info.ErrorText = "Quantity mismath, you cannot have more ordered/from stock then originally requested";
                 info.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
