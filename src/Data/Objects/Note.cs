@@ -779,7 +779,7 @@ namespace Expand.Data.Objects
                     else
                     {
                         ReminderDoneBy = null;
-                        ReminderDoneOn = default(DateTime);
+                        ReminderDoneOn = null;
                     }
                 }
             }
