@@ -67,12 +67,13 @@ namespace Expand.Data.Objects {
                 return actionCompleted;
             }
             set {
+                bool changed = actionCompleted != value;
                 SetPropertyValue<bool>("ActionCompleted", ref actionCompleted, value);
 
                 // The completion stamps are only written once IsReady() holds, so values loaded
                 // from the database or set during construction keep their stored ActionCompletedBy
                 // and ActionCompletedOn.
-                if (IsReady()) {
+                if (IsReady() && changed) {
                     if (ActionCompleted) {
                         // The completing user is looked up from the session's current UserId; if
                         // no user has that key the stamp is set to null while ActionCompleted
