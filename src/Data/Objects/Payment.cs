@@ -52,14 +52,15 @@ namespace Expand.Data.Objects
             get { return fAmount; }
             set
             {
-                SetPropertyValue<decimal>("Amount", ref fAmount, value);
+                bool amountChanged = SetPropertyValue<decimal>("Amount", ref fAmount, value);
                 // This first value is always overwritten on the next line; the applied rate comes
                 // only from the GST module.
                 decimal gstRate = new decimal(10.0 / 100);
                 gstRate = Expand.Extensions.GSTModule.CurrentGSTRate();
-                // The tax-inclusive amount is recomputed on every set, including loads, using the
-                // rate current at that moment. For example, 100 at a rate of 0.10 gives 110.
-                SetPropertyValue<decimal>("AmountIncGST", ref _amountIncGST, value * (decimal.One + gstRate));
+                // The tax-inclusive amount is recomputed only when the amount changes outside a load,
+                // using the rate current at that moment. For example, 100 at a rate of 0.10 gives 110.
+                if (amountChanged && !IsLoading)
+                    SetPropertyValue<decimal>("AmountIncGST", ref _amountIncGST, value * (decimal.One + gstRate));
                 // Changes are raised only for user edits and only when the total is non-zero, so
                 // loading or saving does not mark the object as modified.
                 if (!IsLoading && !IsSaving && _amountIncGST != decimal.Zero)
