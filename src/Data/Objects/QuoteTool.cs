@@ -20,6 +20,7 @@ namespace Expand.Data.Objects {
         private string fFolderLocation;
         private int fID;
         private string fSupportFiles;
+        [Persistent("Title"), Size(75)]
         private string fTitle;
         private int fToolID;
 
@@ -100,7 +101,7 @@ namespace Expand.Data.Objects {
             set { SetPropertyValue<string>("SupportFiles", ref fSupportFiles, value); }
         }
         
-        [Size(75)]
+        [PersistentAlias("fTitle")]
         [LookupColumn("Quote Tool", DevExpress.Data.ColumnSortOrder.Ascending), LookupDisplay]
         public string Title {
             get {
