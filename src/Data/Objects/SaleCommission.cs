@@ -124,7 +124,7 @@ namespace Expand.Data.Objects
                 return 0;
 
             // Reads the linked commission's base directly, with no quantity or multiplier applied.
-            return VendorServiceCommission.BaseSaleCommission * VendorServiceCommission.CommissionPercent * SaleDealerAssignment.AssignmentPercent;
+            return VendorServiceCommission.BaseSaleCommission * VendorServiceCommission.CommissionPercent * (SaleDealerAssignment?.AssignmentPercent ?? 0);
         }
 
         public decimal ManualBaseSaleCommission
@@ -160,7 +160,7 @@ namespace Expand.Data.Objects
 
         [Format("c2")]
         [PersistentAlias("AmountSubmitted * (1 + TaxRate)")]
-        public decimal AmountSubmittedIncGST => GSTModule.GetGSTIncPrice(AmountSubmitted, null);
+        public decimal AmountSubmittedIncGST => GSTModule.GetGSTIncPrice(AmountSubmitted, this);
 
         [Format("c2")]
         [PersistentAlias("Iif(IsPaid, AmountSubmitted, ToDecimal(0))")]
