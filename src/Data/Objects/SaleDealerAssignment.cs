@@ -44,7 +44,7 @@ namespace Expand.Data.Objects
                 SetPropertyValue(nameof(IsPrimary), ref fIsPrimary, value);
                 // The primary flag is exclusive within a sale; the check on IsReady() keeps this
                 // cascade from running while the object is still loading.
-                if(IsReady() && IsPrimary)
+                if(IsReady() && IsPrimary && Sale != null)
                 {
                     // Guarded so that the sale's own setter, if it sets IsPrimary back on this
                     // object, does not loop.
