@@ -174,9 +174,9 @@ namespace Expand.Data.Objects
 				// When no dated rates exist but the persisted PaymentWholePercent column is above
 				// zero, that single value is turned into one entry starting at StartDate. Adding
 				// it raises ListChanged, so PaymentPercentsData is written on the first read.
-				// StartDate.Value throws if StartDate is null in this case.
+				// If StartDate is null, the entry starts at DateTime.MinValue instead.
 				if (fPaymentPercents.Count == 0 && PaymentWholePercentLegacy > 0)
-					fPaymentPercents.Add(new VendorServiceProductDescriptorPaymentPercent(StartDate.Value, PaymentWholePercentLegacy, LookupCode));
+					fPaymentPercents.Add(new VendorServiceProductDescriptorPaymentPercent(StartDate ?? DateTime.MinValue, PaymentWholePercentLegacy, LookupCode));
 
 				return fPaymentPercents;
 			}
