@@ -215,7 +215,7 @@ namespace Expand.Tests
                 first.IsAccountsOfficer = false;
                 Assert.Null(dealer.PrimaryAccountsOfficer);
                 first.Dealer = null;
-                Assert.Same(first, dealer.PrimaryDealerPrincipal);
+                Assert.Null(dealer.PrimaryDealerPrincipal);
                 session.CommitChanges();
                 Assert.True(first.IsPrimaryDealerPrincipal == false);
             }

@@ -197,7 +197,7 @@ namespace Expand.Data.Objects {
                             IsDealerPrincipal = u.IsDealerPrincipal,
                             IsSalesCoordinator = u.IsSalesCoordinator,
                             IsSalesPerson = u.IsSalesPerson,
-                            IsSuperUser = u.IsSuperUser,
+                            IsSuperUser = this.IsSuperUser,
                             IsTechnician = u.IsTechnician,
                             Mobile = u.Mobile,
                             Phone = u.Phone,
@@ -620,7 +620,13 @@ namespace Expand.Data.Objects {
             // Changing dealer re-runs the primary position rules against the new dealer. The user
             // may fill a vacant primary slot there for each role they hold.
             set {
+                var previousDealer = fDealer;
                 SetPropertyValue(nameof(Dealer), ref fDealer, value);
+                if (IsReady() && previousDealer != null && previousDealer != value) {
+                    if (previousDealer.PrimaryAccountsOfficer == this) previousDealer.PrimaryAccountsOfficer = null;
+                    if (previousDealer.PrimaryDealerPrincipal == this) previousDealer.PrimaryDealerPrincipal = null;
+                    if (previousDealer.PrimarySalesCoordinator == this) previousDealer.PrimarySalesCoordinator = null;
+                }
                 CheckPrimaryPositions();
                 // Notifies the dependent DealerTradingName so bound views refresh the trading
                 // name.
@@ -1459,12 +1465,14 @@ namespace Expand.Data.Objects {
             get {
                 return _tokenHash;
             }
-            // Every assignment, including clearing the token, restamps TokenCreatedOn with the
-            // current local time. Token age checks therefore measure from the last set. Set the
-            // hash only when issuing a token.
+            // Every assignment on a ready object, including clearing the token, restamps
+            // TokenCreatedOn with the current local time. Token age checks therefore measure from
+            // the last set. Set the hash only when issuing a token.
             set {
                 SetPropertyValue(nameof(TokenHash), ref _tokenHash, value);
-                SetPropertyValue(Fields.TokenCreatedOn, ref _tokenCreatedOn, DateTime.Now);
+                if (IsReady()) {
+                    SetPropertyValue(Fields.TokenCreatedOn, ref _tokenCreatedOn, DateTime.Now);
+                }
             }
         }
 
@@ -1485,11 +1493,14 @@ namespace Expand.Data.Objects {
             get {
                 return fPasswordResetRequest;
             }
-            // A non-empty GUID starts a reset request and records its time in UTC. Guid.Empty
-            // cancels it and clears the time. Setting the same non-empty GUID again still
-            // refreshes the time.
+            // On a ready object, a non-empty GUID starts a reset request and records its time in
+            // UTC. Guid.Empty cancels it and clears the time. Setting the same non-empty GUID again
+            // still refreshes the time.
             set {
                 SetPropertyValue(nameof(PasswordResetRequest), ref fPasswordResetRequest, value);
+                if (!IsReady()) {
+                    return;
+                }
                 if (value == Guid.Empty) {
                     SetPropertyValue(nameof(PasswordResetRequestOn), ref fPasswordResetRequestOn, null);
                 }
