@@ -421,6 +421,8 @@ namespace Expand.Tests
                 qualification.CostApproval = VendorServiceQualification.CostApprovalEnum.NoResponse;
                 Assert.Null(qualification.CostApprovalBy);
                 Assert.Null(qualification.CostApprovalOn);
+                qualification.Status = VendorServiceQualification.StatusEnum.Available;
+                Assert.Equal(userId, qualification.CompletedBy.ID);
             }
         }
 

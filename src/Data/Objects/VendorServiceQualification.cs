@@ -245,7 +245,7 @@ namespace Expand.Data.Objects {
 					// Values above 500 (NotAvailable 501 up to FinalisedManualAssessment 506) are
 					// terminal and mark the qualification completed. A later drop below 501 leaves
 					// IsCompleted set.
-					if((int)Status > 500)
+					if((int)Status > 500 && !IsCompleted)
 						IsCompleted = true;
 				}
 			}
