@@ -84,7 +84,7 @@ namespace Expand.Data
             // The per-user lock makes two concurrent first requests for a user load it only once.
             lock (GetLock(userId))
             {
-                if (!Cache.ContainsKey(userId))
+                if (!CacheContains(userId))
                 {
                     using (UnitOfWork uow = new UnitOfWork(fDataLayer))
                     {
@@ -106,15 +106,17 @@ namespace Expand.Data
                         {
                             var lInfo = new T();
                             lInfo.LoadUser(user);
-                            Cache.Add(userId, new UserInfoCacheItem<T>(lInfo));
+                            lock (Cache)
+                                Cache.Add(userId, new UserInfoCacheItem<T>(lInfo));
                         }
                     }
                 }
             }
 
-            // This read happens outside the lock, so a concurrent RemoveUser can make it throw
+            // This read happens outside the per-user lock, so a concurrent RemoveUser can make it throw
             // KeyNotFoundException.
-            return Cache[userId].User;
+            lock (Cache)
+                return Cache[userId].User;
         }
 
         public void UpdateUser(int userId)
@@ -140,6 +142,7 @@ namespace Expand.Data
                 user = uow.GetObjectByKey<User>(userId);
 
                 lock (GetLock(userId))
+                lock (Cache)
                 {
                     if (!Cache.ContainsKey(userId))
                     {
@@ -163,6 +166,7 @@ namespace Expand.Data
         {
 
             lock (GetLock(userId))
+            lock (Cache)
             {
                 if (Cache.ContainsKey(userId))
                 {
@@ -189,12 +193,21 @@ namespace Expand.Data
 
         }
 
+        private bool CacheContains(int userId)
+        {
+            lock (Cache)
+                return Cache.ContainsKey(userId);
+        }
+
         private void tmr_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
 
             // The values are copied with ToList before filtering, because the dictionary can
             // change on other threads during the query.
-            var lUserIdsToBeUpdated = (from c in Cache.Values.ToList()
+            List<UserInfoCacheItem<T>> lItems;
+            lock (Cache)
+                lItems = Cache.Values.ToList();
+            var lUserIdsToBeUpdated = (from c in lItems
                                        where DateTime.Now.Subtract(c.LastUpdated).TotalMinutes > 5
                                        select c.User.ID).ToList();
 
@@ -217,15 +230,21 @@ namespace Expand.Data
 
         private void UpdateUsers(List<int> userIds)
         {
-            using (UnitOfWork uow = new UnitOfWork(fDataLayer))
+            try
             {
-                // Counting the collection loads every listed user in one query, so the UpdateUser
-                // calls that follow find them already in the session.
-                var lUsers = new XPCollection<User>(uow, User.Fields.ID.In(userIds.ConvertTo(i => new OperandValue(i)).ToArray())).Count;
-                foreach (var lUserId in userIds)
+                using (UnitOfWork uow = new UnitOfWork(fDataLayer))
                 {
-                    UpdateUser(uow, lUserId);
+                    // Counting the collection loads every listed user in one query, so the UpdateUser
+                    // calls that follow find them already in the session.
+                    var lUsers = new XPCollection<User>(uow, User.Fields.ID.In(userIds.ConvertTo(i => new OperandValue(i)).ToArray())).Count;
+                    foreach (var lUserId in userIds)
+                    {
+                        UpdateUser(uow, lUserId);
+                    }
                 }
+            }
+            catch (Exception)
+            {
             }
 
             tmr.Start();
