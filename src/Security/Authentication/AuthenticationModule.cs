@@ -106,7 +106,7 @@ namespace Expand.Security.Authentication
                         }
                     }
 
-                    if (!string.IsNullOrEmpty(ToChange.Fullname.Trim()))
+                    if (!string.IsNullOrEmpty(ToChange.Fullname?.Trim()))
                     {
                         foreach (var i in ToChange.Fullname.Split(' '))
                         {
