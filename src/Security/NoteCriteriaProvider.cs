@@ -55,10 +55,10 @@ namespace Expand.Security
             DevExpress.Data.Filtering.CriteriaOperator result = null;
 
             if (!SecuritySystem.Structure.Note.ViewInternal.Allowed(User.Id))
-                result = result.AddWith(Expand.Data.Objects.Note.Fields.InternalOnly == false.ToOperandValue(), DevExpress.Data.Filtering.GroupOperatorType.And);
+                result = result.AddWith(Fields.InternalOnly == false.ToOperandValue(), DevExpress.Data.Filtering.GroupOperatorType.And);
 
             if (!SecuritySystem.Structure.Note.ViewInternalManagement.Allowed(User.Id))
-                result = result.AddWith(Expand.Data.Objects.Note.Fields.InternalManagementOnly == false.ToOperandValue(), DevExpress.Data.Filtering.GroupOperatorType.And);
+                result = result.AddWith(Fields.InternalManagementOnly == false.ToOperandValue(), DevExpress.Data.Filtering.GroupOperatorType.And);
             
             return result;
         }
