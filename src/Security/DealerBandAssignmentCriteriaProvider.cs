@@ -18,7 +18,7 @@ namespace Expand.Security {
 					.Select(t => t.Template.ID);
 				// The template IDs are loaded before the session is disposed, and later template
 				// assignments are not picked up.
-				return DealerBandAssignment.Fields.Template.ID.In(dbtemplates.ToOperandValueArray());
+				return Fields.Template.ID.In(dbtemplates.ToOperandValueArray());
 			}
 		}
 	}

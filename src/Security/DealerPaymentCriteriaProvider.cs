@@ -28,8 +28,8 @@ namespace Expand.Security {
 		protected override CriteriaOperator SetGeneralCriteria(UserSecurityInfo User, DealerPayment.FieldsClass FieldsClass) {
 			if (!SecuritySystem.Structure.DealerPayment.ShowHelds.Allowed(User.Id)) {
 				return CriteriaOperator.And(
-					(CriteriaOperator)(DealerPayment.Fields.Held == false.ToOperandValue()),
-					(CriteriaOperator)(DealerPayment.Fields.Status != new OperandValue(DealerPayment.PaymentStatusEnum.Held))
+					(CriteriaOperator)(FieldsClass.Held == false.ToOperandValue()),
+					(CriteriaOperator)(FieldsClass.Status != new OperandValue(DealerPayment.PaymentStatusEnum.Held))
 					);
 			}
 			return null;

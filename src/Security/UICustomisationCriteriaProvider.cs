@@ -15,11 +15,11 @@ namespace Expand.Security {
 			// A layout is visible when any one of these holds, since the terms are OR-ed: global
 			// default, owned by the user, or shared with the user, the user's dealer or any of the
 			// user's dealer groups.
-			Filter = Filter.AddWith(UICustomisation.Fields.GlobalDefault == true
-						| UICustomisation.Fields.Owner.ID == User.Id
-						| new ContainsOperator(UICustomisation.Fields.SharedWith, UICustomisationShare.Fields.User.ID == User.Id)
-						| new ContainsOperator(UICustomisation.Fields.SharedWith, UICustomisationShare.Fields.Dealer.ID == User.DealerId)
-						| new ContainsOperator(UICustomisation.Fields.SharedWith, UICustomisationShare.Fields.DealerGroup.In(User.DealerGroupIds.ToOperandValueArray())));
+			Filter = Filter.AddWith(Fields.GlobalDefault == true
+						| Fields.Owner.ID == User.Id
+						| new ContainsOperator(Fields.SharedWith, UICustomisationShare.Fields.User.ID == User.Id)
+						| new ContainsOperator(Fields.SharedWith, UICustomisationShare.Fields.Dealer.ID == User.DealerId)
+						| new ContainsOperator(Fields.SharedWith, UICustomisationShare.Fields.DealerGroup.In(User.DealerGroupIds.ToOperandValueArray())));
 			return Filter;
 		}
 	}
