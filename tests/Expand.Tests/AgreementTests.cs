@@ -17,7 +17,7 @@ namespace Expand.Tests
             this.db = db;
         }
 
-        // Job 20: agreements and call plans.
+        // Agreements and call plans.
         [Fact]
         public void AgreementIdIsTheTypeLetterAndTheAssignedKey()
         {
@@ -214,7 +214,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 21: mobile contracts.
+        // Mobile contracts.
         [Fact]
         public void PlanCommissionIsTheLowestMatchingAmount()
         {

@@ -47,7 +47,7 @@ namespace Expand.Tests
             return new XPCollection<Audit>(session, Audit.Fields.LinkGuid == guid).ToArray();
         }
 
-        // Job 1: a save stamps creator and modifier from the session user and writes one audit row
+        // A save stamps creator and modifier from the session user and writes one audit row
         // with the changed members, in the same commit; a later edit by another user restamps only
         // the modifier and adds to the trail.
         [Fact]
@@ -95,7 +95,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 1 rules: excluded classes write no audit, excluded members are left out of it, a null
+        // Excluded classes write no audit, excluded members are left out of it, a null
         // value is written as <empty>, and overridden stamps survive the save.
         [Fact]
         public void AuditSkipsExcludedClassesAndMembersAndKeepsOverriddenStamps()
@@ -124,7 +124,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 1: changes made in a nested unit of work are audited when the outer unit commits.
+        // Changes made in a nested unit of work are audited when the outer unit commits.
         [Fact]
         public void NestedUnitOfWorkChangesAreAuditedByTheOuterCommit()
         {
@@ -145,7 +145,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 2: the size check comes first and a class rule runs only when it found nothing;
+        // The size check comes first and a class rule runs only when it found nothing;
         // GetError lists every critical error and HasErrors follows it.
         [Fact]
         public void ValidationReportsSizeErrorsAndClassRules()
@@ -182,7 +182,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 2: Dealer requires its main fields and checks every phone and fax member.
+        // Dealer requires its main fields and checks every phone and fax member.
         [Fact]
         public void DealerValidationRequiresFieldsAndValidPhones()
         {
@@ -211,7 +211,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 2: Sale and Job report their required references.
+        // Sale and Job report their required references.
         [Fact]
         public void SaleAndJobRequireTheirReferences()
         {
@@ -241,7 +241,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 3: an existing record is read-only without the Modify right, or when it belongs to
+        // An existing record is read-only without the Modify right, or when it belongs to
         // another dealer and the user's filter stops at Dealer; new records never are, nor any to
         // a super user.
         [Fact]
@@ -284,7 +284,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 3: a client with a house account manager is read-only to others, with a reason,
+        // A client with a house account manager is read-only to others, with a reason,
         // but not to the manager, a holder of ModifyAccountManager, or the manager's supervisor.
         [Fact]
         public void HouseAccountClientIsReadOnlyToOtherUsers()
@@ -317,7 +317,7 @@ namespace Expand.Tests
             Assert.False(load(supervisor).IsReadOnly());
         }
 
-        // Job 3: a lock held by another user blocks; the holder's own lock does not; lock updates
+        // A lock held by another user blocks; the holder's own lock does not; lock updates
         // from the database are not tracked as changes, and ReleaseLock clears it.
         [Fact]
         public void LocksBlockOnlyOtherUsers()
@@ -353,7 +353,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 3: note collections hide internal notes from users without Note.ViewInternal and
+        // Note collections hide internal notes from users without Note.ViewInternal and
         // management notes from users without Note.ViewInternalManagement.
         [Fact]
         public void NoteCollectionsHideInternalNotesWithoutTheRight()
@@ -382,7 +382,7 @@ namespace Expand.Tests
             Assert.Equal(new[] { "internal", "management", "public" }, seen(db.AdminId));
         }
 
-        // Job 4: values are normalised on set: strings cut to the column, early dates raised to
+        // Values are normalised on set: strings cut to the column, early dates raised to
         // 1980 (nullable ones cleared), and objects from another session swapped for this one's.
         [Fact]
         public void SetPropertyValueNormalisesStringsDatesAndSessions()
@@ -409,7 +409,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 4: Save and Delete commit the whole unit of work by default; Delete(false) does not.
+        // Save and Delete commit the whole unit of work by default; Delete(false) does not.
         [Fact]
         public void SaveAndDeleteCommitTheUnitOfWork()
         {
@@ -440,7 +440,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 4: GetRawId reads a [Delayed] reference's key without loading it, and gives the default
+        // GetRawId reads a [Delayed] reference's key without loading it, and gives the default
         // when the reference is empty.
         [Fact]
         public void GetRawIdReadsADelayedReferenceKey()

@@ -39,7 +39,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 27
         [Fact]
         public void NoteLinksSetTheLinkTypeAndResolveTheDealer()
         {
@@ -152,7 +151,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 28
         [Fact]
         public void AttachmentLinksAndRelativePaths()
         {
@@ -188,7 +186,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 29
         [Fact]
         public void AnnouncementExportsItsContentToHtmlAndPdf()
         {
@@ -287,7 +284,6 @@ namespace Expand.Tests
             Assert.Equal(new[] { "public", "user" }, Visible(outsiderId));
         }
 
-        // Job 30
         [Fact]
         public void TaskProcessCompletesWhenAllItemsAreCompletedAndItemsStampWhoAndWhen()
         {
@@ -382,7 +378,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 31
         [Fact]
         public void QualificationStatusStampsSubmitsCompletesAndLogs()
         {

@@ -36,7 +36,7 @@ namespace Expand.Tests
             };
         }
 
-        // Job 1: a second ExpandDb on an initialised file connects, seeds nothing new, and the seeded admin signs in.
+        // A second ExpandDb on an initialised file connects, seeds nothing new, and the seeded admin signs in.
         [Fact]
         public void SecondExpandDbOnSameFileAddsNoSeedRowsAndAdminSignsIn()
         {
@@ -63,7 +63,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 1: ExpandDb on a file with no database creates the schema and seeds every default row;
+        // ExpandDb on a file with no database creates the schema and seeds every default row;
         // on a file that can't be opened it reports an error.
         [Fact]
         public void ExpandDbOnNewFileCreatesSchemaAndSeedsDefaults()
@@ -117,7 +117,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 1: the seed steps promote an existing row to the default instead of adding one, and leave the admin alone while another super user exists.
+        // The seed steps promote an existing row to the default instead of adding one, and leave the admin alone while another super user exists.
         [Fact]
         public void SeedStepsReuseExistingRows()
         {
@@ -149,7 +149,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 3: the current-user hook feeds DataModule.CreateSession, and with no hooks the defaults are -1 and null.
+        // The current-user hook feeds DataModule.CreateSession, and with no hooks the defaults are -1 and null.
         [Fact]
         public void CurrentUserHookDrivesDataModuleSessions()
         {
@@ -185,7 +185,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 3: a cached site setting is announced to subscribers and wins over the provider from then on.
+        // A cached site setting is announced to subscribers and wins over the provider from then on.
         [Fact]
         public void CachedSiteSettingIsAnnouncedAndWinsOverProvider()
         {
@@ -216,7 +216,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 8: Audit commits at once through its own session, whatever happens to the caller's pending changes.
+        // Audit commits at once through its own session, whatever happens to the caller's pending changes.
         [Fact]
         public void AuditIsWrittenAtOnceIndependentOfPendingChanges()
         {
@@ -237,7 +237,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 8: in a nested unit the audit is saved into the parent (Save commits the nested unit) and reaches the database only with the parent's commit.
+        // In a nested unit the audit is saved into the parent (Save commits the nested unit) and reaches the database only with the parent's commit.
         [Fact]
         public void NestedAuditIsSavedOnlyWithTheParentUnit()
         {
@@ -273,7 +273,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 9: each committed change adds the changed members, with author and time, to the object's trail.
+        // Each committed change adds the changed members, with author and time, to the object's trail.
         [Fact]
         public void AuditTrailListsEachCommittedChange()
         {
@@ -300,7 +300,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 9: auditing switched off, or changes saved in a nested unit only, leave no trail of their own.
+        // Auditing switched off, or changes saved in a nested unit only, leave no trail of their own.
         [Fact]
         public void AuditTrailSkipsUnauditedSaves()
         {
@@ -325,7 +325,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 9: monitor-export audits stored by the host come back per exported type; unreadable XML gives an empty item.
+        // Monitor-export audits stored by the host come back per exported type; unreadable XML gives an empty item.
         [Fact]
         public void MonitorExportTrailReadsStoredExports()
         {

@@ -96,7 +96,6 @@ namespace Expand.Tests
             return dealer.ID;
         }
 
-        // Job 22
         [Fact]
         public void HealthCheckPerformAndUpdateWritesTheResultToTheDealer()
         {
@@ -191,7 +190,6 @@ namespace Expand.Tests
             Assert.True(pure.Items.Single(i => i.Field == "ElteraAgreements").Success);
         }
 
-        // Job 23
         [Fact]
         public void NewDealerTakesTheUsersGroupAndManagerAndPostCodeSetsTheGeozone()
         {
@@ -348,7 +346,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 24
         [Fact]
         public void NewClientTakesTheUsersDealerAndDefaultStatusAndLinksAsASite()
         {
@@ -443,7 +440,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 25
         [Fact]
         public void SupplierStartsWithMultiplierOneKeepsItsStoredValueAndBuildsAddresses()
         {
@@ -477,7 +473,6 @@ namespace Expand.Tests
             }
         }
 
-        // Job 26
         [Fact]
         public void ContactKeepsExactlyOnePrimaryEmailAndPhone()
         {

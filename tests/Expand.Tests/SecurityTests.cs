@@ -61,7 +61,7 @@ namespace Expand.Tests
             return ids.OrderBy(i => i).ToArray();
         }
 
-        // ---- Job 14: a user's security profile ----
+        // ---- A user's security profile ----
 
         [Fact]
         public void GetInfoBuildsTheProfileWithInheritedRolesAndLinkedIds()
@@ -150,7 +150,7 @@ namespace Expand.Tests
             }
         }
 
-        // ---- Job 15: named permissions ----
+        // ---- Named permissions ----
 
         [Fact]
         public void AllowedTakesTheHighestValueAcrossTheRoleChain()
@@ -212,7 +212,7 @@ namespace Expand.Tests
             Assert.Null(from.DateValue(-1));
         }
 
-        // ---- Job 16: explain and set a role's permission ----
+        // ---- Explain and set a role's permission ----
 
         [Fact]
         public void SetValueCreatesUpdatesAndClearsTheRolePermission()
@@ -277,7 +277,7 @@ namespace Expand.Tests
             Assert.Empty(none.Results);
         }
 
-        // ---- Job 17: the permission catalogue ----
+        // ---- The permission catalogue ----
 
         [Fact]
         public void StructureBuildsCodeKeysAndFindsItemsAndTypedGroups()
@@ -309,7 +309,7 @@ namespace Expand.Tests
             Assert.Equal(root.AllItems.Count, root.AllItems.Select(i => i.CodeKey).Count());
         }
 
-        // ---- Job 18: row-level security ----
+        // ---- Row-level security ----
 
         private sealed class World
         {
@@ -492,7 +492,7 @@ namespace Expand.Tests
             }
         }
 
-        // ---- Job 19: object-level access to statuses and categories ----
+        // ---- Object-level access to statuses and categories ----
 
         [Fact]
         public void HasAccessComparesEveryMatchingRowWithTheLevel()
@@ -572,7 +572,7 @@ namespace Expand.Tests
             Assert.Equal(Sorted(w.SaleFar), SalesSeenBy(w.AllUser, w));
         }
 
-        // ---- Job 20: role cache ----
+        // ---- Role cache ----
 
         [Fact]
         public void UserRoleCacheFindsRolesAndPermissionsIgnoringCase()

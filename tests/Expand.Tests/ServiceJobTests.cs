@@ -36,7 +36,7 @@ namespace Expand.Tests
             return Convert.ToDecimal(session.Evaluate<T>(CriteriaOperator.Parse("Max(" + property + ")"), criteria));
         }
 
-        // Job 15: job costing.
+        // Job costing.
         [Fact]
         public void JobTotalsSumActionsExpensesAndMaterialsAndPersist()
         {
@@ -72,7 +72,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 17: the legacy vendor text of a stored job and material is written by an update.
+        // The legacy vendor text of a stored job and material is written by an update.
         [Fact]
         public void LegacyVendorTextIsWrittenByAnUpdate()
         {
@@ -252,7 +252,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 16: job lifecycle and summary.
+        // Job lifecycle and summary.
         [Fact]
         public void NewJobTakesDefaultsAndStampsStatusChangesAndBillFromDealer()
         {
@@ -349,7 +349,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 17: materials allocation and pricing.
+        // Materials allocation and pricing.
         [Fact]
         public void MaterialTakesPartPricesOnlyWithoutAVendor()
         {
@@ -463,7 +463,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 18: parts catalogue.
+        // Parts catalogue.
         [Fact]
         public void PartCodeMustBeUniqueForNewParts()
         {
@@ -546,7 +546,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 19: purchase orders.
+        // Purchase orders.
         [Fact]
         public void PurchaseOrderDefaultsAddressesAndTotal()
         {

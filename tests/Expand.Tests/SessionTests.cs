@@ -40,7 +40,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 2: user, system, string-id and nested sessions all carry the right user.
+        // User, system, string-id and nested sessions all carry the right user.
         [Fact]
         public void SessionsCarryTheirUser()
         {
@@ -68,7 +68,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 2: a user id that is not an integer is refused, and id 0 fails on the first secured query.
+        // A user id that is not an integer is refused, and id 0 fails on the first secured query.
         [Fact]
         public void BadUserIdsAreRefused()
         {
@@ -80,7 +80,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 4: queries carry the user's row security; super users and SystemView see past it.
+        // Queries carry the user's row security; super users and SystemView see past it.
         [Fact]
         public void QueriesApplyTheUsersRowSecurity()
         {
@@ -111,7 +111,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 4: inactive and archived rows stay hidden unless their flag is passed, in every query form.
+        // Inactive and archived rows stay hidden unless their flag is passed, in every query form.
         [Fact]
         public void InactiveAndArchivedRowsNeedTheirFlags()
         {
@@ -141,7 +141,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 5: the default is the row with the default flag, found without security or inactive filter; a nested session gets its own copy.
+        // The default is the row with the default flag, found without security or inactive filter; a nested session gets its own copy.
         [Fact]
         public void GetDefaultFindsTheFlaggedRow()
         {
@@ -171,7 +171,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 6: the settings row and the current user come from the session, the user's row through security.
+        // The settings row and the current user come from the session, the user's row through security.
         [Fact]
         public void SettingAndCurrentUserComeFromTheSession()
         {
@@ -199,7 +199,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 6: the session keeps its user snapshot; GetUserInfo(true) reloads it.
+        // The session keeps its user snapshot; GetUserInfo(true) reloads it.
         [Fact]
         public void SessionUserInfoIsKeptUntilRefreshed()
         {
@@ -219,7 +219,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 7: an UPDATE writes only the members changed in the session, so a column changed behind its back survives.
+        // An UPDATE writes only the members changed in the session, so a column changed behind its back survives.
         [Fact]
         public void UpdateWritesOnlyChangedColumns()
         {
@@ -242,7 +242,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 7: a nested unit commits into its parent only, and the parent's commit writes the nested changes.
+        // A nested unit commits into its parent only, and the parent's commit writes the nested changes.
         [Fact]
         public void NestedUnitCommitsIntoItsParent()
         {
@@ -283,7 +283,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 7: GetObjectForThisSession keeps an own object, reloads another session's by key, and gives null for one not stored.
+        // GetObjectForThisSession keeps an own object, reloads another session's by key, and gives null for one not stored.
         [Fact]
         public void GetObjectForThisSessionMapsBetweenSessions()
         {

@@ -33,7 +33,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 32: a new password is hashed with the user's GUID on save, the plain text is dropped,
+        // A new password is hashed with the user's GUID on save, the plain text is dropped,
         // and the user can sign in with it; a later change on a stored user replaces the hash.
         [Fact]
         public void PasswordIsHashedOnSaveAndSignsInAfterwards()
@@ -66,7 +66,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 32 rules: reset requests and tokens stamp their times and persist on a stored user;
+        // Reset requests and tokens stamp their times and persist on a stored user;
         // Inactive withdraws login; the user name reads lower-case.
         [Fact]
         public void ResetRequestTokenInactiveAndUsernameRules()
@@ -105,7 +105,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 33: role ids follow the BaseRole chain and stop at a cycle; each permission of the role
+        // Role ids follow the BaseRole chain and stop at a cycle; each permission of the role
         // itself becomes a claim.
         [Fact]
         public void RoleIdsFollowTheBaseRoleChainAndPermissionsBecomeClaims()
@@ -134,7 +134,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 33: the user snapshot carries the user's fields, dealer, whole role chain and everyone
+        // The user snapshot carries the user's fields, dealer, whole role chain and everyone
         // below the user;
         // UpdateUser writes back changes, reports them, and refuses another user.
         [Fact]
@@ -192,7 +192,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 33: taking a role fills the dealer's empty primary slot, never displaces another holder,
+        // Taking a role fills the dealer's empty primary slot, never displaces another holder,
         // and giving the role up clears the slot only for its holder.
         [Fact]
         public void PrimaryPositionsFollowTheUsersRoles()
@@ -221,7 +221,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 33: a layout is writable by its owner and by shares with CanWrite for the user, the
+        // A layout is writable by its owner and by shares with CanWrite for the user, the
         // user's dealer or one of the user's dealer groups.
         [Fact]
         public void UICustomisationCanWriteFollowsOwnerAndShares()
@@ -277,7 +277,7 @@ namespace Expand.Tests
             Assert.True(canWrite(groupUser));
         }
 
-        // Job 33: notification groups are selected by owner.
+        // Notification groups are selected by owner.
         [Fact]
         public void NotificationGroupCriteriaSelectsTheOwnersGroups()
         {
@@ -293,7 +293,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 34: a forced daily or weekly run builds its sections from the user's settings; nothing
+        // A forced daily or weekly run builds its sections from the user's settings; nothing
         // is sent, so no sent date is stamped. The report lists the user's notes since the last
         // report, HTML-encoded, under the selected heading only.
         [Fact]
@@ -322,7 +322,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 35: a session's connection key joins hardware key and session id (each cut to its
+        // A session's connection key joins hardware key and session id (each cut to its
         // column) and can be queried; a disconnect is stamped now, or at the last activity when
         // that is older than five minutes.
         [Fact]
@@ -356,7 +356,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 35: authorising hardware stamps the time; clearing the authoriser clears it.
+        // Authorising hardware stamps the time; clearing the authoriser clears it.
         [Fact]
         public void UserHardwareAuthorisationStampsTheTime()
         {
@@ -371,7 +371,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 36: a new setting takes its defaults, a stored 0 upload size reads as 5, and the
+        // A new setting takes its defaults, a stored 0 upload size reads as 5, and the
         // snapshot carries the values; an update of the stored setting keeps its RCTI report.
         [Fact]
         public void SettingDefaultsAndSnapshot()
@@ -406,7 +406,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 37: an e-mail queue row gets a Guid key, and marking a stored row processed persists.
+        // An e-mail queue row gets a Guid key, and marking a stored row processed persists.
         [Fact]
         public void EmailQueueRowHasAGuidKeyAndProcessedPersists()
         {
@@ -437,7 +437,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 38: a lead source's title change refreshes its children's DisplayName; parents can be
+        // A lead source's title change refreshes its children's DisplayName; parents can be
         // set by id.
         [Fact]
         public void LeadSourceTitleRefreshesChildDisplayNames()
@@ -459,7 +459,7 @@ namespace Expand.Tests
             }
         }
 
-        // Job 38: deal split, skill entry and vendor product rules.
+        // Deal split, skill entry and vendor product rules.
         [Fact]
         public void SmallLookupRules()
         {
