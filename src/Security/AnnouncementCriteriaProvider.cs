@@ -13,7 +13,7 @@ namespace Expand.Security {
 
 			CriteriaOperator q = null;
 
-			var created = (CriteriaOperator)Fields.AnnouncedBy.ID == User.Id;
+			var created = Fields.AnnouncedBy.ID == User.Id;
 
 			// The tags are matched as substrings, and the trailing "|" stops user 1 from matching
 			// a "<U12|" tag.

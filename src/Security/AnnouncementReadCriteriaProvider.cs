@@ -8,7 +8,7 @@ namespace Expand.Security {
 		/// Each user sees only their own read records.
 		/// </summary>
 		protected override CriteriaOperator GetObjectCriteriaTyped(UserSecurityInfo User, AnnouncementRead.FieldsClass Fields) {
-			return (CriteriaOperator)Fields.UserId == User.Id;
+			return Fields.UserId == User.Id;
 		}
 	}
 }

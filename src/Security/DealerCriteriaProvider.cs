@@ -23,21 +23,21 @@ namespace Expand.Security {
 		}
 
 		protected override CriteriaOperator SetLevelCriteriaDealerGroup(UserSecurityInfo User, Dealer.FieldsClass Fields) {
-			return new ContainsOperator(Fields.DealerGroups, ((CriteriaOperator)DealerGroupMembership.Fields.DealerGroup.ID == User.DealerGroupId));
+			return new ContainsOperator(Fields.DealerGroups, DealerGroupMembership.Fields.DealerGroup.ID == User.DealerGroupId);
 		}
 
 		/// <summary>
 		/// Personal level limits the user to their own dealer record.
 		/// </summary>
 		protected override CriteriaOperator SetLevelCriteriaPersonal(UserSecurityInfo User, Dealer.FieldsClass Fields) {
-			return (CriteriaOperator)(Fields.ID == User.DealerId);
+			return Fields.ID == User.DealerId;
 		}
 
 		/// <summary>
 		/// Supervises level: dealers that have a user supervised by the current user.
 		/// </summary>
 		protected override CriteriaOperator SetLevelCriteriaSupervises(UserSecurityInfo User, Dealer.FieldsClass Fields) {
-			return new ContainsOperator(Fields.Users, new ContainsOperator(Expand.Data.Objects.User.Fields.Supervisors, ((CriteriaOperator)(Expand.Data.Objects.User.Fields.ID == User.Id))));
+			return new ContainsOperator(Fields.Users, new ContainsOperator(Expand.Data.Objects.User.Fields.Supervisors, Expand.Data.Objects.User.Fields.ID == User.Id));
 		}
 	}
 }

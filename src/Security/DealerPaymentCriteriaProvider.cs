@@ -13,7 +13,7 @@ namespace Expand.Security {
 		/// payment.
 		/// </summary>
 		protected override CriteriaOperator SetLevelCriteriaDealer(UserSecurityInfo User, DealerPayment.FieldsClass Fields) {
-			return (CriteriaOperator)(Fields.SupplierCommissionPayment.AssignedDealer.ID == User.DealerId);
+			return Fields.SupplierCommissionPayment.AssignedDealer.ID == User.DealerId;
 		}
 		/// <summary>
 		/// Group, personal and supervises levels return no restriction for payments.
@@ -28,8 +28,8 @@ namespace Expand.Security {
 		protected override CriteriaOperator SetGeneralCriteria(UserSecurityInfo User, DealerPayment.FieldsClass FieldsClass) {
 			if (!SecuritySystem.Structure.DealerPayment.ShowHelds.Allowed(User.Id)) {
 				return CriteriaOperator.And(
-					(CriteriaOperator)(FieldsClass.Held == false.ToOperandValue()),
-					(CriteriaOperator)(FieldsClass.Status != new OperandValue(DealerPayment.PaymentStatusEnum.Held))
+					FieldsClass.Held == false.ToOperandValue(),
+					FieldsClass.Status != new OperandValue(DealerPayment.PaymentStatusEnum.Held)
 					);
 			}
 			return null;

@@ -11,7 +11,7 @@ namespace Expand.Security {
 			// Users without view rights get a filter that matches no row, since no run has ID 0;
 			// null leaves the runs unfiltered.
 			if (!SecuritySystem.Structure.DealerPaymentRun.Access.View.Allowed(User.Id)) {
-				return (CriteriaOperator)Fields.ID == 0;
+				return Fields.ID == 0;
 			}
 			return null;
 		}

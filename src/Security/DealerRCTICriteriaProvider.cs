@@ -23,22 +23,22 @@ namespace Expand.Security {
 		/// invoices.
 		/// </summary>
 		protected override CriteriaOperator SetLevelCriteriaDealer(UserSecurityInfo User, DealerRCTI.FieldsClass Fields) {
-			return (CriteriaOperator)(Fields.Dealer.ID == User.DealerId);
+			return Fields.Dealer.ID == User.DealerId;
 		}
 
 		/// <summary>
 		/// Dealer group level: invoices of dealers in the user's dealer group.
 		/// </summary>
 		protected override CriteriaOperator SetLevelCriteriaDealerGroup(UserSecurityInfo User, DealerRCTI.FieldsClass Fields) {
-			return new ContainsOperator(Fields.Dealer.DealerGroups, ((CriteriaOperator)DealerGroupMembership.Fields.DealerGroup.ID == User.DealerGroupId));
+			return new ContainsOperator(Fields.Dealer.DealerGroups, DealerGroupMembership.Fields.DealerGroup.ID == User.DealerGroupId);
 		}
 
 		protected override CriteriaOperator SetLevelCriteriaPersonal(UserSecurityInfo User, DealerRCTI.FieldsClass Fields) {
-			return (CriteriaOperator)(Fields.Dealer.ID == User.DealerId);
+			return Fields.Dealer.ID == User.DealerId;
 		}
 
 		protected override CriteriaOperator SetLevelCriteriaSupervises(UserSecurityInfo User, DealerRCTI.FieldsClass Fields) {
-			return (CriteriaOperator)(Fields.Dealer.ID == User.DealerId);
+			return Fields.Dealer.ID == User.DealerId;
 		}
 
 		
