@@ -32,12 +32,10 @@ namespace Expand.Data.Objects
         /// </summary>
         protected virtual void SetTransactionType(string Value = "")
         {
-            var _this = this;
             if (string.IsNullOrEmpty(Value))
             {
                 if (this is Material)
                 {
-                    Material material = (Material)this;
                     Value = "M";
                 }
                 else if (this is Action)
@@ -46,7 +44,7 @@ namespace Expand.Data.Objects
                 }
                 else if (this is Expense)
                 {                   
-                    if (((Expense)_this).Sale != null)
+                    if (((Expense)this).Sale != null)
                     {
                         Value = "K";
                     }

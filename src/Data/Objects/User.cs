@@ -1122,13 +1122,7 @@ namespace Expand.Data.Objects {
         /// </summary>
         public bool IsSuperUser {
             get {
-                {
-                    var withBlock = this;
-                    if (withBlock is SuperUser) {
-                        return true;
-                    }
-                    return false;
-                }
+                return this is SuperUser;
             }
         }
 
