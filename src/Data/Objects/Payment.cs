@@ -53,10 +53,8 @@ namespace Expand.Data.Objects
             set
             {
                 bool amountChanged = SetPropertyValue<decimal>("Amount", ref fAmount, value);
-                // This first value is always overwritten on the next line; the applied rate comes
-                // only from the GST module.
-                decimal gstRate = new decimal(10.0 / 100);
-                gstRate = Expand.Extensions.GSTModule.CurrentGSTRate();
+                // The applied rate comes only from the GST module.
+                decimal gstRate = Expand.Extensions.GSTModule.CurrentGSTRate();
                 // The tax-inclusive amount is recomputed only when the amount changes outside a load,
                 // using the rate current at that moment. For example, 100 at a rate of 0.10 gives 110.
                 if (amountChanged && !IsLoading)

@@ -109,8 +109,7 @@ namespace Expand.Data.Objects {
                 // with "v2" gives "Rates (v2)". The stored value stays "Rates", so filters on
                 // Fields.Title match the raw title, not the displayed one.
                 if (ToolType == ToolTypeEnum.ELMEVEX_Pricing_Tool) {
-                    var version = $"{fTitle} ({FolderLocation})";
-                    return version;
+                    return $"{fTitle} ({FolderLocation})";
                 }
                 return fTitle;
             }
