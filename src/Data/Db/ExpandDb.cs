@@ -238,11 +238,9 @@ namespace Expand.Data.Db
                 return Session;
             }
 
-            // The counter only exceeds 3 when the fourth attempt also failed and the loop ran out.
-            // A successful attempt returns the session from inside the loop.
-            if (lOuterLoop > 3)
-                return null;
-            return Session;
+            // A successful attempt returns the session from inside the loop, so reaching here
+            // means the fourth attempt also failed and the loop ran out.
+            return null;
         }
 
         void SetError(string Message, Exception Ex)
