@@ -67,8 +67,7 @@ namespace Expand.Data.Objects {
                 return actionCompleted;
             }
             set {
-                bool changed = actionCompleted != value;
-                SetPropertyValue<bool>("ActionCompleted", ref actionCompleted, value);
+                bool changed = SetPropertyValue<bool>("ActionCompleted", ref actionCompleted, value);
 
                 // The completion stamps are only written once IsReady() holds, so values loaded
                 // from the database or set during construction keep their stored ActionCompletedBy
