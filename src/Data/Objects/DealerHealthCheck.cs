@@ -75,11 +75,12 @@ namespace Expand.Data.Objects
                 view.AddProperty("VendorCount", new AggregateOperand(Dealer.Fields.Vendors, Aggregate.Count, DealerVendor.Fields.ExperienceLevel > 0.ToOperandValue()));
                 // Each role count includes only users who hold that role, allow login and are not
                 // Inactive. One user can hold several roles and is counted in each of them.
-                view.AddProperty("SalePersonCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsSalesPerson == true.ToOperandValue() & User.Fields.AllowLogin == true.ToOperandValue() & User.Fields.Inactive == false.ToOperandValue()));
-                view.AddProperty("SalesCoordinatorCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsSalesCoordinator == true.ToOperandValue() & User.Fields.AllowLogin == true.ToOperandValue() & User.Fields.Inactive == false.ToOperandValue()));
-                view.AddProperty("AccountsOfficerCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsAccountsOfficer == true.ToOperandValue() & User.Fields.AllowLogin == true.ToOperandValue() & User.Fields.Inactive == false.ToOperandValue()));
-                view.AddProperty("DealerPrincipalCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsDealerPrincipal == true.ToOperandValue() & User.Fields.AllowLogin == true.ToOperandValue() & User.Fields.Inactive == false.ToOperandValue()));
-				view.AddProperty("DealerAdministratorCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsDealerBmsAdministrator == true.ToOperandValue() & User.Fields.AllowLogin == true.ToOperandValue() & User.Fields.Inactive == false.ToOperandValue()));
+                CriteriaOperator activeLogin = User.Fields.AllowLogin == true.ToOperandValue() & User.Fields.Inactive == false.ToOperandValue();
+                view.AddProperty("SalePersonCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsSalesPerson == true.ToOperandValue() & activeLogin));
+                view.AddProperty("SalesCoordinatorCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsSalesCoordinator == true.ToOperandValue() & activeLogin));
+                view.AddProperty("AccountsOfficerCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsAccountsOfficer == true.ToOperandValue() & activeLogin));
+                view.AddProperty("DealerPrincipalCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsDealerPrincipal == true.ToOperandValue() & activeLogin));
+				view.AddProperty("DealerAdministratorCount", new AggregateOperand(Dealer.Fields.Users, Aggregate.Count, User.Fields.IsDealerBmsAdministrator == true.ToOperandValue() & activeLogin));
                 view.AddProperty(Dealer.Fields.ElteraTDAStatus);
                 view.AddProperty(Dealer.Fields.ElteraTPSAStatus);
                 view.AddProperty(Dealer.Fields.ElteraTNDAStatus);
