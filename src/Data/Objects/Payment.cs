@@ -53,12 +53,11 @@ namespace Expand.Data.Objects
             set
             {
                 bool amountChanged = SetPropertyValue<decimal>("Amount", ref fAmount, value);
-                // The applied rate comes only from the GST module.
-                decimal gstRate = Expand.Extensions.GSTModule.CurrentGSTRate();
                 // The tax-inclusive amount is recomputed only when the amount changes outside a load,
-                // using the rate current at that moment. For example, 100 at a rate of 0.10 gives 110.
+                // using the GST module's rate at that moment. For example, 100 at a rate of 0.10
+                // gives 110.
                 if (amountChanged && !IsLoading)
-                    SetPropertyValue<decimal>("AmountIncGST", ref _amountIncGST, value * (decimal.One + gstRate));
+                    SetPropertyValue<decimal>("AmountIncGST", ref _amountIncGST, value * (decimal.One + Expand.Extensions.GSTModule.CurrentGSTRate()));
                 // Changes are raised only for user edits and only when the total is non-zero, so
                 // loading or saving does not mark the object as modified.
                 if (!IsLoading && !IsSaving && _amountIncGST != decimal.Zero)
