@@ -171,13 +171,12 @@ namespace Expand.Data
                 // Setters run during population while fAutoSave is still false. A malformed or
                 // null SettingsData is ignored, and the defaults stay in place.
                 JsonConvert.PopulateObject(user.SettingsData, this);
-
-                fAutoSave = true;
             }
             catch (Exception)
             {
 
             }
+            fAutoSave = true;
         }
 
         public UserSetting(UserInfo user)
@@ -326,7 +325,7 @@ namespace Expand.Data
 
         /// <summary>
         /// When both fUserInfo and fUser are set, the JSON is kept on the user info and also saved
-        /// to the user.
+        /// to the user, once the user's stored settings have been read.
         /// </summary>
         void OnChanged(string PropertyName)
         {
@@ -340,7 +339,7 @@ namespace Expand.Data
             }
 
 
-            if (fUser != null)
+            if (fUser != null && fAutoSave)
             {
                 Save();
             }

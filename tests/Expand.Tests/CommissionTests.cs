@@ -82,6 +82,11 @@ namespace Expand.Tests
                 Assert.Equal(400m, sale.TotalSupplierCommissions);
                 Assert.Equal(180m, sale.TotalSaleCommissions);
                 Assert.Equal(220m, sale.TotalRetainedEarnings);
+                // Other service types pay both split rows as incentives.
+                VendorService plain = new VendorService(session) { Sale = sale, OverrideServiceCommissionPercent = 70 };
+                plain.Product = NewProduct(session, null, 100m, 50m);
+                Assert.Equal(new[] { 0.7m, 0.3m }, plain.Commissions.Select(c => c.CommissionPercent).ToArray());
+                Assert.Equal(100m, plain.TotalVendorCommissions);
                 session.CommitChanges();
                 serviceId = service.ID;
             }
@@ -125,17 +130,36 @@ namespace Expand.Tests
                 Assert.Equal(1.2m, service.Commissions.Single(c => c.ProductType == VendorServiceCommission.ProductTypeEnum.InstallationProduct).VendorCommissionMultiplier);
                 service.MroProduct = NewProduct(session, supplier, 30m, 30m);
                 Assert.Null(service.InstallationProduct);
+                Assert.Null(service.BonusProduct);
                 VendorServiceProduct device = NewProduct(session, supplier, 500m, 500m);
+                device.Data1 = "75";
                 service.DeviceProductStock = new VendorServiceProductStock(session) { ProductCost = 320m };
                 service.DeviceProduct = device;
                 VendorServiceCommission deviceLine = service.Commissions.Single(c => c.ProductType == VendorServiceCommission.ProductTypeEnum.DeviceProduct);
                 Assert.Equal(PaymentTypeEnum.Reimbursement, deviceLine.CommissionType);
                 Assert.Equal(0m, deviceLine.VendorCommissionMultiplier);
                 Assert.Equal(180m, deviceLine.BaseSaleCommission);
+                Assert.Equal(75m, service.DeviceProductCost);
                 Assert.Empty(service.Commissions.Where(c => c.ProductType == VendorServiceCommission.ProductTypeEnum.InstallationProduct));
 
+                // An upgrade with no version for the submission date is kept.
+                VendorServiceProduct ended = NewProduct(session, supplier, 40m, 20m);
+                ended.EffectiveTill = Start.AddYears(1);
+                service.UpgradeFromService = ended;
+                Assert.Same(ended, service.UpgradeFromService);
                 service.UpgradeFromService = null;
                 Assert.Empty(service.Commissions.Where(c => c.ProductType == VendorServiceCommission.ProductTypeEnum.UpgradeProduct));
+
+                // Clearing the product alias keeps the product it chose.
+                VendorServiceProduct main = service.Product;
+                service.ProductAlias = new VendorServiceProduct(session) { BaseProduct = main };
+                service.ProductAlias = null;
+                Assert.Same(main, service.Product);
+
+                // An upgrade is paid on a service without a main product.
+                VendorService upgradeOnly = new VendorService(session) { Sale = sale };
+                upgradeOnly.UpgradeFromService = NewProduct(session, null, 40m, 20m);
+                Assert.Equal(-40m, upgradeOnly.TotalVendorCommissions);
             }
         }
 
@@ -232,6 +256,8 @@ namespace Expand.Tests
                 Assert.Equal(0m, session.GetObjectByKey<Sale>(saleId).TotalSupplierCommissions);
                 service.Delete();
                 Assert.NotNull(session.GetObjectByKey<VendorService>(submittedId));
+                // A service without a sale is submitted too.
+                Assert.Equal(db.AdminId, new VendorService(session) { IsSubmitted = true }.SubmittedBy.ID);
             }
         }
 
@@ -258,6 +284,7 @@ namespace Expand.Tests
                 Assert.Equal(2, sale.VendorServiceSaleRevision);
                 VendorService added = new VendorService(session) { Sale = sale };
                 Assert.Equal(2, added.SaleRevision);
+                Assert.True(new VendorService(session) { IsSuperceded = true }.IsSuperceded);
             }
         }
 
@@ -379,6 +406,7 @@ namespace Expand.Tests
                 product.CommissionCode = "MBL" + code;
                 product.CommissionRateGroup = "G2";
                 Sale sale = NewSale(session, 1m);
+                sale.PONReference = "PON" + code;
                 Dealer dealer = NewDealer(session, Unique("D"));
                 AddBand(session, dealer, new DealerBandPattern(session) { CommissionRateGroup = "G2" }, 3m);
                 sale.AssignDealer(dealer, null);
@@ -425,6 +453,11 @@ namespace Expand.Tests
                 payment.VendorComments = "Paid at multiplier = n/a";
                 payment.UpdateDetails();
                 Assert.Equal(2m, payment.Multiplier);
+                // The order search takes a PON reference that ends the comments, and none from a bare prefix.
+                payment.VendorComments = "TBS PON" + code;
+                Assert.Contains(payment.Sale, payment.SearchOrderForSale().Result);
+                payment.VendorComments = "TBS";
+                Assert.DoesNotContain(payment.Sale, payment.SearchOrderForSale().Result);
             }
         }
 
@@ -453,6 +486,10 @@ namespace Expand.Tests
                 payment.Sale = null;
                 Assert.Equal(SupplierCommissionPayment.PaymentStatusEnum.Unassigned, payment.Status);
                 Assert.Null(dealerPayment.Sale);
+                // A sale without a dealer has no dealer hold, and the line's details still update.
+                payment.Sale = NewSale(session, 1m);
+                Assert.Equal(SupplierCommissionPayment.PaymentStatusEnum.Assigned, payment.Status);
+                payment.UpdateDetails();
 
                 Assert.Equal("INV9-0007-00000042", SupplierCommissionPayment.GetUniqueID("INV9", 7, 42));
                 payment.Invoice = new SupplierCommissionInvoice(session) { ReferenceNumber = "INV9", TotalAmountIncGST = 187m };

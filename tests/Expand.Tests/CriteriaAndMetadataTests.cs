@@ -377,6 +377,7 @@ namespace Expand.Tests
             string code = "RT" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
             DateTime effective = new DateTime(2024, 6, 15, 10, 30, 0).AddMilliseconds(123);
             int[] currentIds = new int[2];
+            int termTwelveId;
             using (ExpandSession session = db.System())
             {
                 Func<string, int, DateTime?, VendorServiceProduct> product = (suffix, term, till) => new VendorServiceProduct(session)
@@ -389,19 +390,23 @@ namespace Expand.Tests
                 };
                 VendorServiceProduct first = product("-A", 24, null);
                 VendorServiceProduct second = product("-B", 24, null);
-                product("-C", 12, null);
+                VendorServiceProduct termTwelve = product("-C", 12, null);
                 // Ended 50ms before the effective date, and first in the EffectiveTill order if it
                 // got back in: the date filter must survive each round trip.
                 product("-E", 24, effective.AddMilliseconds(-50));
                 session.CommitChanges();
                 currentIds[0] = first.ID;
                 currentIds[1] = second.ID;
+                termTwelveId = termTwelve.ID;
             }
 
             using (ExpandSession session = db.System())
             {
                 SupplierCommissionPayment line = new SupplierCommissionPayment(session) { PartNumber = code, SubmissionDate = effective, ContractTerm = 24 };
                 Assert.Contains(line.FindVendorProduct().ID, currentIds);
+                // The one product with the line's term is taken.
+                line.ContractTerm = 12;
+                Assert.Equal(termTwelveId, line.FindVendorProduct().ID);
             }
         }
     }

@@ -174,6 +174,15 @@ namespace Expand.Tests
                 Assert.Equal("SalesWatchedReport", changed.Last());
                 Assert.Equal(UserActivityReportSetting.ReportFrequencyEnum.Daily, UserSetting.FromJson(null, user.SettingsData).UserActivityReportSettings.SalesWatchedReport);
             }
+
+            // Reading the stored settings writes nothing back to the user.
+            using (ExpandSession session = db.System())
+            {
+                User user = session.GetObjectByKey<User>(userId);
+                user.SettingsData = "{\"ShowHeader\":true}";
+                Assert.True(user.Settings.ShowHeader);
+                Assert.Equal("{\"ShowHeader\":true}", user.SettingsData);
+            }
         }
 
         [Fact]

@@ -297,9 +297,9 @@ namespace Expand.Data.Objects
         public string PlanElement { get => fPlanElement; set => SetPropertyValue("PlanElement", ref fPlanElement, value); }
 
         /// <summary>
-        /// Extracts the reference that follows a "TBS" prefix, from index 4 up to the next space.
-        /// For example, "TBS PON123 Install" gives "PON123". Comments without the prefix give an
-        /// empty string. The getter trims the result, but the database alias does not.
+        /// Extracts the reference that follows a "TBS" prefix, from index 4 up to the next space or
+        /// the end. For example, "TBS PON123 Install" gives "PON123". Comments without the prefix
+        /// give an empty string. The getter trims the result, but the database alias does not.
         /// </summary>
         [PersistentAlias("Iif( StartsWith(VendorComments, 'TBS') , SubString( VendorComments, 4, CharIndex(VendorComments, ' ',4) - 4 ), '')")]
         public string PONRef
@@ -307,9 +307,10 @@ namespace Expand.Data.Objects
             get
             {
                 var ret = string.Empty;
-                if (!string.IsNullOrEmpty(VendorComments) && VendorComments.StartsWith("TBS"))
+                if (!string.IsNullOrEmpty(VendorComments) && VendorComments.StartsWith("TBS") && VendorComments.Length > 4)
                 {
-                    ret = VendorComments.Substring(4, VendorComments.IndexOf(" ", 4) - 4).Trim();
+                    var end = VendorComments.IndexOf(" ", 4);
+                    ret = (end < 0 ? VendorComments.Substring(4) : VendorComments.Substring(4, end - 4)).Trim();
                 }
 
                 return ret;
@@ -394,14 +395,13 @@ namespace Expand.Data.Objects
                     else
                     {
                         // A hold on the sale takes precedence over a hold on the sale's dealer.
-                        // Either one gives Withheld, and otherwise the line is Assigned. The
-                        // dealer check dereferences Sale.Dealer, so a sale without a dealer
-                        // reaches it only when the sale itself is not withheld.
+                        // Either one gives Withheld, and otherwise the line is Assigned. A sale
+                        // without a dealer has no dealer hold.
                         if (Sale.CommissionPaymentStatus == Sale.SaleCommissionPaymentStatusEnum.WithholdPayment)
                         {
                             Status = PaymentStatusEnum.Withheld;
                         }
-                        else if (Sale.Dealer.CommissionPaymentStatus == Dealer.DealerPaymentStatusEnum.WithholdPayments)
+                        else if (Sale.Dealer?.CommissionPaymentStatus == Dealer.DealerPaymentStatusEnum.WithholdPayments)
                         {
                             Status = PaymentStatusEnum.Withheld;
                         }
@@ -681,42 +681,42 @@ namespace Expand.Data.Objects
 
                 // The contract term is tried in turn against Term and then Data1 to Data5, each on
                 // top of the filter saved before this block. A field is taken as soon as it leaves
-                // more than one row, and the first row in EffectiveTill order is returned.
+                // any row, and the first row in EffectiveTill order is returned.
                 if (ContractTerm > 0)
                 {
                     var oldFilter = CriteriaOperator.Parse(ret.Filter?.ToString());
                     ret.Filter = CriteriaOperator.Parse(oldFilter?.ToString()).AddWith(new BinaryOperator(VendorServiceProduct.Fields.Term, new OperandValue(ContractTerm), BinaryOperatorType.Equal));
-                    if (ret.Count > 1)
+                    if (ret.Count > 0)
                     {
                         return ret.First();
                     }
 
                     ret.Filter = CriteriaOperator.Parse(oldFilter?.ToString()).AddWith(new BinaryOperator(VendorServiceProduct.Fields.Data1, new OperandValue(ContractTerm), BinaryOperatorType.Equal));
-                    if (ret.Count > 1)
+                    if (ret.Count > 0)
                     {
                         return ret.First();
                     }
 
                     ret.Filter = CriteriaOperator.Parse(oldFilter?.ToString()).AddWith(new BinaryOperator(VendorServiceProduct.Fields.Data2, new OperandValue(ContractTerm), BinaryOperatorType.Equal));
-                    if (ret.Count > 1)
+                    if (ret.Count > 0)
                     {
                         return ret.First();
                     }
 
                     ret.Filter = CriteriaOperator.Parse(oldFilter?.ToString()).AddWith(new BinaryOperator(VendorServiceProduct.Fields.Data3, new OperandValue(ContractTerm), BinaryOperatorType.Equal));
-                    if (ret.Count > 1)
+                    if (ret.Count > 0)
                     {
                         return ret.First();
                     }
 
                     ret.Filter = CriteriaOperator.Parse(oldFilter?.ToString()).AddWith(new BinaryOperator(VendorServiceProduct.Fields.Data4, new OperandValue(ContractTerm), BinaryOperatorType.Equal));
-                    if (ret.Count > 1)
+                    if (ret.Count > 0)
                     {
                         return ret.First();
                     }
 
                     ret.Filter = CriteriaOperator.Parse(oldFilter?.ToString()).AddWith(new BinaryOperator(VendorServiceProduct.Fields.Data5, new OperandValue(ContractTerm), BinaryOperatorType.Equal));
-                    if (ret.Count > 1)
+                    if (ret.Count > 0)
                     {
                         return ret.First();
                     }
@@ -1096,7 +1096,7 @@ namespace Expand.Data.Objects
             // from the sale's dealer, defaulting to 0, and this overrides any multiplier copied
             // from VendorService.
             this.DealerBaseAmount = this.BaseAmount;
-            if (this.Sale != null)
+            if (this.Sale?.Dealer != null)
             {
                 this.DealerMultiplier = this.Sale.Dealer.GetMultiplier(this.Product, this.GetEffectiveDate(), 0);
             }

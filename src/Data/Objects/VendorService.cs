@@ -179,9 +179,8 @@ namespace Expand.Data.Objects
 				DateTime lBestSubmissionDate = this.GetBestSubmissionDate();
 				if (this.Product != null && !this.Product.IsSubmissionDateValid(lBestSubmissionDate))
 				{
-					// The main Product is replaced only when a dated match exists, so it never
-					// becomes null here. The other product slots below are overwritten even when
-					// the lookup returns null, which then clears their commissions.
+					// Each product is replaced only when a dated match exists, so no slot becomes
+					// null here.
 					VendorServiceProduct lProduct = this.Session.FindObject<VendorServiceProduct>(this.Product.GetSubmissionDateCriteria(lBestSubmissionDate));
 					if (lProduct != null)
 					{
@@ -190,15 +189,15 @@ namespace Expand.Data.Objects
 				}
 				if (this.UpgradeFromService != null && !this.UpgradeFromService.IsSubmissionDateValid(lBestSubmissionDate))
 				{
-					this.UpgradeFromService = this.Session.FindObject<VendorServiceProduct>(this.UpgradeFromService.GetSubmissionDateCriteria(lBestSubmissionDate));
+					this.UpgradeFromService = this.Session.FindObject<VendorServiceProduct>(this.UpgradeFromService.GetSubmissionDateCriteria(lBestSubmissionDate)) ?? this.UpgradeFromService;
 				}
 				if (this.BonusProduct != null && !this.BonusProduct.IsSubmissionDateValid(lBestSubmissionDate))
 				{
-					this.BonusProduct = this.Session.FindObject<VendorServiceProduct>(this.BonusProduct.GetSubmissionDateCriteria(lBestSubmissionDate));
+					this.BonusProduct = this.Session.FindObject<VendorServiceProduct>(this.BonusProduct.GetSubmissionDateCriteria(lBestSubmissionDate)) ?? this.BonusProduct;
 				}
 				if (this.InstallationProduct != null && !this.InstallationProduct.IsSubmissionDateValid(lBestSubmissionDate))
 				{
-					this.InstallationProduct = this.Session.FindObject<VendorServiceProduct>(this.InstallationProduct.GetSubmissionDateCriteria(lBestSubmissionDate));
+					this.InstallationProduct = this.Session.FindObject<VendorServiceProduct>(this.InstallationProduct.GetSubmissionDateCriteria(lBestSubmissionDate)) ?? this.InstallationProduct;
 				}
 			}
 
@@ -370,8 +369,7 @@ namespace Expand.Data.Objects
 				decimal lCommissionPercent = (decimal)lSplitCommissionPercent / 100;
 				PaymentTypeEnum CommissionType = PaymentTypeEnum.Incentive;
 				// For ComplexData service and upgrade lines, a split pays a Submission part and
-				// then a Completion part. Other types keep one payment type per row, so both split
-				// rows share the same type and match the same existing commission.
+				// then a Completion part. Other types keep one payment type for both split rows.
 				if (ProductType == VendorServiceCommission.ProductTypeEnum.MroProduct | ProductType == VendorServiceCommission.ProductTypeEnum.AroProduct | ProductType == VendorServiceCommission.ProductTypeEnum.DeviceProduct)
 				{
 					CommissionType = PaymentTypeEnum.Reimbursement;
@@ -380,11 +378,11 @@ namespace Expand.Data.Objects
 				{
 					CommissionType = PaymentTypeEnum.Bonus;
 				}
-				else if ((ProductType == VendorServiceCommission.ProductTypeEnum.ServiceProduct | ProductType == VendorServiceCommission.ProductTypeEnum.UpgradeProduct) && this.Product.ServiceType == VendorServiceTypeEnum.Mobility)
+				else if ((ProductType == VendorServiceCommission.ProductTypeEnum.ServiceProduct | ProductType == VendorServiceCommission.ProductTypeEnum.UpgradeProduct) && this.Product?.ServiceType == VendorServiceTypeEnum.Mobility)
 				{
 					CommissionType = PaymentTypeEnum.Incentive;
 				}
-				else if ((ProductType == VendorServiceCommission.ProductTypeEnum.ServiceProduct | ProductType == VendorServiceCommission.ProductTypeEnum.UpgradeProduct) && this.Product.ServiceType == VendorServiceTypeEnum.ComplexData)
+				else if ((ProductType == VendorServiceCommission.ProductTypeEnum.ServiceProduct | ProductType == VendorServiceCommission.ProductTypeEnum.UpgradeProduct) && this.Product?.ServiceType == VendorServiceTypeEnum.ComplexData)
 				{
 					if (lSplitCommissionPercent == 100)
 					{
@@ -400,8 +398,9 @@ namespace Expand.Data.Objects
 					}
 				}
 				// Existing rows are reused by payment type and product type, so repeated
-				// recalculation updates them in place rather than adding duplicates.
-				VendorServiceCommission lCommission = this.Commissions.Where(c => c.CommissionType == CommissionType & c.ProductType == ProductType).FirstOrDefault();
+				// recalculation updates them in place rather than adding duplicates. A row already
+				// stamped in this pass is not reused, so each split row keeps its own.
+				VendorServiceCommission lCommission = this.Commissions.Where(c => c.CommissionType == CommissionType & c.ProductType == ProductType & c.UpdateSeq != this.UpdateSeq).FirstOrDefault();
 				if (lCommission == null)
 				{
 					lCommission = new VendorServiceCommission(this.Session);

@@ -161,9 +161,10 @@ if (DeviceProduct != null)
 						// in the device's Data2, but only when there is no MRO product.
 						DeviceProductSell = DeviceProduct.TotalBaseSaleCommission;
 						decimal lCost = DeviceProductCost;
-						// The parsed cost is stored only in a local and never reaches
-						// DeviceProductCost; if parsing fails, TryParse sets the local to 0.
+						// The cost is parsed from the device's Data1; if parsing fails, TryParse
+						// sets it to 0.
 						decimal.TryParse(DeviceProduct.Data1, out lCost);
+						DeviceProductCost = lCost;
 						if (MroProduct == null)
 							{
 							BonusProduct = Session.FindObject<VendorServiceProduct>(VendorServiceProduct.Fields.CommissionCode == DeviceProduct.Data2.ToOperandValue());
@@ -328,9 +329,7 @@ if (DeviceProduct != null)
 
             OnChanged(nameof(TotalSaleCommissionsSubmitted));
             OnChanged(nameof(TotalVendorCommissionsSubmitted));
-            // This dereferences Sale without a null check, so submitting a service that has no
-            // sale fails here.
-            this.Sale.UpdateCommissionAmounts();
+            this.Sale?.UpdateCommissionAmounts();
         }
     }
 }
@@ -347,7 +346,7 @@ if (DeviceProduct != null)
             return;
         }
 
-        if (IsReady() & value == true)
+        if (IsReady() & value == true && this.Sale != null)
         {
             // The service takes the sale's superseded revision number before the sale's counter
             // moves on. The remaining live services are then moved to the new current revision.
@@ -421,8 +420,9 @@ if (DeviceProduct != null)
 					{
 if (MroProduct != null)
 						{
-						// An MRO product and an installation product exclude each other.
+						// An MRO product excludes both an installation product and a bonus product.
 						InstallationProduct = null;
+						BonusProduct = null;
 						}
 					
 					UpdateCommissions(false);
@@ -467,10 +467,10 @@ if (MroProduct != null)
 			set {
 				VendorServiceProduct fPrevious = ProductAlias;
 				SetPropertyValue(nameof(ProductAlias), ref fProductAlias, value);
-				if (IsReady() && Object.ReferenceEquals(fPrevious, value) == false)
+				if (IsReady() && fProductAlias != null && Object.ReferenceEquals(fPrevious, value) == false)
 					{
-					// Choosing an alias switches Product to the alias's base product. Setting the
-					// alias to null dereferences the null value here.
+					// Choosing an alias switches Product to the alias's base product. Clearing the
+					// alias keeps the product.
 					this.Product = fProductAlias.BaseProduct;
 					}
 				}
@@ -740,7 +740,7 @@ if (ServiceQualification != null && ServiceQualification.VendorService != this)
 			set {
 				VendorServiceProduct fPrevious = UpgradeFromService;
 				SetPropertyValue(nameof(UpgradeFromService), ref fUpgradeFromService, value);
-				if (IsReady())
+				if (IsReady() && Object.ReferenceEquals(fPrevious, UpgradeFromService) == false)
 					{
 					UpdateCommissions(false);
 					}
